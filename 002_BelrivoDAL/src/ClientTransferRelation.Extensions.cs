@@ -1,0 +1,6 @@
+namespace Belrivo.DAL
+{
+    public partial class ClientTransferRelation
+    {
+    }
+}
