@@ -155,6 +155,8 @@ namespace Belrivo.DAL
 		}
 
 
+		public new BelrivoDataContext DB { get { return (BelrivoDataContext)base.DB; } }
+
 		public override void Delete(ClientTransfer obj)
 		{
 			// Relation rows on both sides are queued for deletion before the transfer itself. All

@@ -169,7 +169,7 @@ namespace Obtanix.Data
         /// <param name="size">取出数量</param>
         /// <param name="total"></param>
         /// <returns></returns>
-        public static IQueryable<T> GetPartialData<T>(this IEnumerable<T> data, int startIndex, int size, out int total)
+        public static IQueryable<T> GetPartialData<T>(this IEnumerable<T> data, int startIndex, int size, ref int total)
         {
             if (data == null)
             {

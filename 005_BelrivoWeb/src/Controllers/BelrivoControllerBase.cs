@@ -102,7 +102,7 @@ namespace Belrivo.Web.Controllers
             // added to ModelState under its Source.
             if (ex.InnerException != null)
             {
-                LogHelper.Log(ex.GetBaseException());
+                Belrivo.Web.Helpers.Logger.Log(ex.GetBaseException());
             }
             ModelState.AddModelError(ex.Source, ex.Message);
         }

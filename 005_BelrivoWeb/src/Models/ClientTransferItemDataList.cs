@@ -104,7 +104,7 @@ namespace Belrivo.Web.Models
 			}			
 			if(paging)
 			{
-				Items = data.GetPartialData(FromIndex, PageSize, out Total);
+				Items = data.GetPartialData(FromIndex, PageSize, ref Total);
 			}
 			else
 			{

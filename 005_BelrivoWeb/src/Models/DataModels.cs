@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using Belrivo.Common;
 using Belrivo.DAL;
-using Belrivo.Web.Core.AuditLogging;
 using Belrivo.Web.Models;
 using Obtanix.Common;
 using Obtanix.Web.Mvc;
-using Obtanix.Web.Security;
 using Newtonsoft.Json;
 
 namespace Belrivo.Web.Models

@@ -70,7 +70,7 @@ namespace Belrivo.Web.Models
 
             // Paging follows sorting so each page is a slice of the ordered set; Total comes from
             // the same call.
-            Items = data.GetPartialData(FromIndex, PageSize, out Total);
+            Items = data.GetPartialData(FromIndex, PageSize, ref Total);
         }
 
         public PackingSlipDataList()

@@ -21,7 +21,7 @@ namespace Belrivo.Web.Models
         {
             // Items keeps only the page of PageSize rows starting at FromIndex; the call sets
             // Total.
-            Items = data.GetPartialData(FromIndex, PageSize, out Total);
+            Items = data.GetPartialData(FromIndex, PageSize, ref Total);
         }
         #endregion
 

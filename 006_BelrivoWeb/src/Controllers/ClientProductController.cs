@@ -54,7 +54,7 @@ namespace Belrivo.Web.Controllers
                         }
                         else
                         {
-                            this.UpdateModel(item, "ProductId", "ClientId", "OpeningStock", "OpeningDate");
+                            this.UpdateModel(item, new[] { "ProductId", "ClientId", "OpeningStock", "OpeningDate" });
                             model = item;
                         }
 					    this.ClientProductRepository.Save();

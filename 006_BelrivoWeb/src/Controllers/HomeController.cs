@@ -1,10 +1,7 @@
-using Belrivo.Localization;
-using Belrivo.Security;
 using Belrivo.Web.Models;
 using Obtanix;
 using Obtanix.IO;
 using Obtanix.Security;
-using Obtanix.Text;
 using Obtanix.Web.Mvc;
 using System;
 using System.Collections.Generic;

@@ -5,17 +5,14 @@ using System.Net.Configuration;
 using System.Web;
 using System.Web.Mvc;
 using Belrivo.DAL;
-using Belrivo.ExportToExcel;
 using Belrivo.Web.Helpers;
 using Belrivo.Web.Models;
 using Obtanix;
 using Obtanix.Localization;
-using Obtanix.Text;
 using Obtanix.User;
 using Obtanix.Web.Mvc;
 using Newtonsoft.Json;
 using System.Transactions;
-using Belrivo.ImportFromExcel;
 
 namespace Belrivo.Web.Controllers
 {

@@ -326,7 +326,7 @@ namespace Belrivo.Web.Controllers
             {
                 try
                 {
-                    var items = ClientTransferRepository.Find(null, false, null, true, id: id);
+                    var items = ClientTransferRepository.Find(null, false, null, true, ids: id);
                     if (remove)
                     {
                         foreach (var item in items)

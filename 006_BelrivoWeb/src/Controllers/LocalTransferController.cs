@@ -72,8 +72,8 @@ namespace Belrivo.Web.Controllers
             Response.Expires = 0;
             CacheArgs(_preKey, _listKeys);
             var list = new ClientTransferDataList();
-            list.FillData(ClientTransferRepository.Find(list.Keyword, true, null, true, list.ClientId, list.ToClientId, null, productCategoryCode: null,
-                fromDate: list.FromDate, toDate: list.ToDate, batchId: list.BatchId, batchCode: list.BatchCode), fCompile: null);
+            list.FillData(ClientTransferRepository.Find(list.Keyword, true, null, true, list.ClientId, list.ToClientId, null,
+                sDate: list.FromDate, eDate: list.ToDate, batchId: list.BatchId, batchCode: list.BatchCode), ordered: null);
             return View(IsRequestPartial ? MVC_LocalTransfer.Views.List : MVC_LocalTransfer.Views.Index, list);
         }
 

@@ -34,7 +34,7 @@ namespace Belrivo.Web.Controllers
 
             //--------------------Get necessary data--------------
             PackingSlipDataList currDataList = new PackingSlipDataList();
-            currDataList.FillData(PackingSlipRepository.Find(keyword: currDataList.Keyword, toRMP: currDataList.ToRMP, fromDate: currDataList.FromDate, toDate: currDataList.ToDate, isDraft: currDataList.IsDraft));
+            currDataList.FillData(PackingSlipRepository.Find(keywrod: currDataList.Keyword, toRmp: currDataList.ToRMP, sDate: currDataList.FromDate, eDate: currDataList.ToDate, isDraft: currDataList.IsDraft));
 
             //--------------------prepare result--------------
             return View(this.IsRequestPartial ? "List" : "Index", currDataList);
@@ -80,7 +80,7 @@ namespace Belrivo.Web.Controllers
 
                     // 842 by 595 points is A4 with its sides swapped, so every page is landscape.
                     // Common blocks whose template yields an empty string are dropped.
-                    return new PdfFileResult(header: TemplateRepository.GetPackingSlipPrintHeader().GenerateContent(dataDictionary), footer: TemplateRepository.GetPackingSlipPrintFooter().GenerateContent(dataDictionary), content: TemplateRepository.GetPackingSlipPrintBody().GenerateContent(dataDictionary), commonBlocks: new[] { TemplateRepository.GetPackingSlipPrintCommonBlock1().GenerateContent(dataDictionary), TemplateRepository.GetPackingSlipPrintCommonBlock2().GenerateContent(dataDictionary), }.Where(d => !string.IsNullOrEmpty(d)).Select(d => new PdfFileResult.CommonBlock(d))) { PageSize = new RectangleReadOnly(842, 595) };
+                    return new PdfFileResult(header: TemplateRepository.GetPackingSlipPrintHeader().GenerateContent(dataDictionary), footer: TemplateRepository.GetPackingSlipPrintFooter().GenerateContent(dataDictionary), body: TemplateRepository.GetPackingSlipPrintBody().GenerateContent(dataDictionary), commonBlocks: new[] { TemplateRepository.GetPackingSlipPrintCommonBlock1().GenerateContent(dataDictionary), TemplateRepository.GetPackingSlipPrintCommonBlock2().GenerateContent(dataDictionary), }.Where(d => !string.IsNullOrEmpty(d)).Select(d => new PdfFileResult.CommonBlock(d))) { PageSize = new RectangleReadOnly(842, 595) };
                 }
                 RenderBlock(new FieldBlockArgs<PackingSlip>() { Id = packingSlip.ID, Element = packingSlip, Template = template }, template);
                 return null;
@@ -134,7 +134,7 @@ namespace Belrivo.Web.Controllers
 
                         // Only these fields come from the form. Operator and Logs keep the values
                         // set above.
-                        UpdateModel(element, "Reference", "Date", "FromLocation", "FromRMP", "ToLocation", "ToRMP", "AwbNumber");
+                        UpdateModel(element, new[] { "Reference", "Date", "FromLocation", "FromRMP", "ToLocation", "ToRMP", "AwbNumber" });
                         // Saved before the load-outs are linked, so a new slip's row exists before
                         // they point to it.
                         PackingSlipRepository.Save();

@@ -32,7 +32,7 @@ namespace Belrivo.Web.Controllers
             currDataList.Product = ProductRepository.Get(currDataList.ProductId);
             // An id array narrows the list to those batches. With a template, the list is rendered
             // as that block instead of a view.
-            currDataList.FillData(ProductBatchRepository.Find(keyword: currDataList.Keyword, number: currDataList.Number, productId: currDataList.ProductId, fromDate: currDataList.FromDate, toDate: currDataList.ToDate, ids: id));
+            currDataList.FillData(ProductBatchRepository.Find(keyword: currDataList.Keyword, number: currDataList.Number, productId: currDataList.ProductId, sDate: currDataList.FromDate, eDate: currDataList.ToDate, ids: id));
 
             //--------------------prepare result--------------
             if (!string.IsNullOrEmpty(template))

@@ -39,7 +39,7 @@ namespace Belrivo.Web.Controllers
                         data.ClientId, null, null, null, null,
                         data.FromDate, data.ToDate, null, null, null,
                         null, null, null, null
-                    ), queryFun: null, isOrder: !isInventoryCount
+                    ), ordered: null, paging: !isInventoryCount
                 );
                 RenderBlock(data, template);
                 return null;
@@ -50,7 +50,7 @@ namespace Belrivo.Web.Controllers
                     data.ClientId, null, null, null, null,
                     data.FromDate, data.ToDate, null, null, null,
                     null, null, null, null
-                ), queryFun: null
+                ), ordered: null
             );
             return View(IsRequestPartial ? "List" : "Index", data);
         }

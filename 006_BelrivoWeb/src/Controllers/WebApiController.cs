@@ -130,7 +130,7 @@ namespace Belrivo.Web.Controllers
                 var isClientDelivery = false;
                 // Newest transfers come first. ToArray is called before the date is formatted in
                 // memory.
-                response.data = repo.Find(keyword, isClientOrder: isClientOrder, isClientDelivery: isClientDelivery, clientId: clientid, hasRemaining: hasRemaining).OrderByDescending(d => d.Date).Take(length).ToArray().Select(d => new { Key = d.ID, Title = string.Format("{0} ({1})", d.Code, d.Date.ToString("dd/MM/yyyy")) }).ToList();
+                response.data = repo.Find(keyword, isLocal: isClientOrder, isLoadOut: isClientDelivery, clientId: clientid, hasRemaining: hasRemaining).OrderByDescending(d => d.Date).Take(length).ToArray().Select(d => new { Key = d.ID, Title = string.Format("{0} ({1})", d.Code, d.Date.ToString("dd/MM/yyyy")) }).ToList();
             }
             catch (Exception ex)
             {
@@ -147,7 +147,7 @@ namespace Belrivo.Web.Controllers
             var response = new JsonResponse();
             try
             {
-                response.data = PackingSlipRepository.Find(keyword).Take(length).Select(d => new { Key = d.ID, Title = d.Reference, Reference = d.Reference }).ToList();
+                response.data = PackingSlipRepository.Find(keywrod: keyword).Take(length).Select(d => new { Key = d.ID, Title = d.Reference, Reference = d.Reference }).ToList();
             }
             catch (Exception ex)
             {

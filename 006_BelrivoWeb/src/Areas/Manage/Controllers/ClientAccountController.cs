@@ -4,13 +4,11 @@ using System.Linq;
 using Belrivo.ClientSystem;
 using Obtanix.Web.Mvc;
 using Belrivo.ClientSystem.Models;
-using Obtanix.Data.ComponentModel;
 using Belrivo.Web.Controllers;
 using Microsoft.AspNet.Identity.EntityFramework;
 using System.Web.Mvc;
 using Microsoft.AspNet.Identity;
 using Obtanix.Localization;
-using Belrivo.DAL.Models;
 
 
 namespace Belrivo.Web.Areas.Manage.Controllers
@@ -122,7 +120,7 @@ namespace Belrivo.Web.Areas.Manage.Controllers
         try
         {
           var items = ClientAccountDb.Users
-            .Find(id: id.Select(d => d.ToString()));
+            .Find(ids: id.Select(d => d.ToString()));
           foreach (var item in items.ToArray())
           {
             ClientAccountDb.Users.Remove(item);

@@ -76,6 +76,15 @@ namespace Obtanix.Web.Mvc
         }
 
         /// <summary>
+        /// The request value under the key converted to TValue, or defaultValue when it is
+        /// missing or does not convert.
+        /// </summary>
+        public TValue? GetReqValue<TValue>(TValue? defaultValue, string key) where TValue : struct
+        {
+            return Obtanix.Common.Utility.To<TValue>(GetReqString(key), defaultValue);
+        }
+
+        /// <summary>
         /// 获取指定参数 优先RouteData 其次QueryString
         /// </summary>
         public string GetReqString(string key)
