@@ -1,13 +1,23 @@
 #!/usr/bin/env bash
-# Builds the solution and runs the xunit tests under Mono; the last line is "N passed, N failed".
+# Builds the solution, starts a copy of the site on fresh data (port BELRIVO_TEST_PORT, 8081) for
+# the end-to-end tests, runs the xunit tests under Mono and stops the site. The last line is
+# "N passed, N failed".
 set -u
-cd "$(dirname "$0")/.."
+root=$(cd "$(dirname "$0")/.." && pwd)
+cd "$root"
 dotnet build Belrivo.sln -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
+tmp=$(mktemp -d)
+cp -r 006_BelrivoWeb "$tmp/site" && rm -rf "$tmp/site/App_Data" "$tmp/site/obj"
+export BELRIVO_SITE=$tmp/site BELRIVO_RUN=$tmp/run
+export BELRIVO_PORT=${BELRIVO_TEST_PORT:-8081} BELRIVO_FCGI_PORT=${BELRIVO_TEST_FCGI_PORT:-9001}
+export BELRIVO_ADMIN_PASSWORD=${BELRIVO_ADMIN_PASSWORD:-$(od -An -tx1 -N9 /dev/urandom | tr -d ' \n')}
+export BELRIVO_URL=http://127.0.0.1:$BELRIVO_PORT/
+scripts/start.sh || { echo "0 passed, 1 failed"; exit 1; }
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
-export MONO_IOMAP=all
-mono "$runner" tests/Belrivo.Tests/bin/Debug/net48/Belrivo.Tests.dll -noshadow -xml /tmp/belrivo-tests.xml
+(cd tests/Belrivo.Tests/bin/Debug/net48 && mono "$runner" Belrivo.Tests.dll -noshadow -xml "$tmp/results.xml")
 rc=$?
-passed=$(grep -o 'passed="[0-9]*"' /tmp/belrivo-tests.xml | head -1 | grep -o '[0-9]*')
-failed=$(grep -o 'failed="[0-9]*"' /tmp/belrivo-tests.xml | head -1 | grep -o '[0-9]*')
+scripts/stop.sh >/dev/null
+passed=$(grep -o 'passed="[0-9]*"' "$tmp/results.xml" 2>/dev/null | head -1 | grep -o '[0-9]*')
+failed=$(grep -o 'failed="[0-9]*"' "$tmp/results.xml" 2>/dev/null | head -1 | grep -o '[0-9]*')
 echo "${passed:-0} passed, ${failed:-1} failed"
 exit $rc

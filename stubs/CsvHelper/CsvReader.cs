@@ -32,8 +32,10 @@ namespace CsvHelper
                 }
                 FieldHeaders = parser.ReadFields();
             }
-            CurrentRecord = parser.EndOfData ? null : parser.ReadFields();
-            return CurrentRecord != null;
+            var record = parser.EndOfData ? null : parser.ReadFields();
+            // At the end the last record stays current: CSVDataReader reads it after Read returns false.
+            CurrentRecord = record ?? CurrentRecord;
+            return record != null;
         }
 
         public void Dispose()

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Belrivo.Web.MvcApplication" Language="C#" %>
