@@ -120,3 +120,38 @@ CREATE TABLE [dbo].[fw_Template] (
     [Content] NVARCHAR(MAX) NOT NULL
 )
 GO
+-- ASP.NET Identity's users, roles and their links, as ClientAccountDbContext maps them (EF6).
+CREATE TABLE [dbo].[fw_ClientRoles] (
+    [Id] NVARCHAR(128) NOT NULL PRIMARY KEY,
+    [Name] NVARCHAR(MAX) NULL
+)
+GO
+CREATE TABLE [dbo].[fw_ClientAccounts] (
+    [Id] NVARCHAR(128) NOT NULL PRIMARY KEY,
+    [UserName] NVARCHAR(MAX) NULL,
+    [PasswordHash] NVARCHAR(MAX) NULL,
+    [SecurityStamp] NVARCHAR(MAX) NULL,
+    [ClientId] UNIQUEIDENTIFIER NULL,
+    [Discriminator] NVARCHAR(128) NOT NULL
+)
+GO
+CREATE TABLE [dbo].[fw_ClientAccountRoles] (
+    [UserId] NVARCHAR(128) NOT NULL REFERENCES [dbo].[fw_ClientAccounts] ([Id]) ON DELETE CASCADE,
+    [RoleId] NVARCHAR(128) NOT NULL REFERENCES [dbo].[fw_ClientRoles] ([Id]) ON DELETE CASCADE,
+    PRIMARY KEY ([UserId], [RoleId])
+)
+GO
+CREATE TABLE [dbo].[fw_ClientAccountLogins] (
+    [UserId] NVARCHAR(128) NOT NULL REFERENCES [dbo].[fw_ClientAccounts] ([Id]) ON DELETE CASCADE,
+    [LoginProvider] NVARCHAR(128) NOT NULL,
+    [ProviderKey] NVARCHAR(128) NOT NULL,
+    PRIMARY KEY ([UserId], [LoginProvider], [ProviderKey])
+)
+GO
+CREATE TABLE [dbo].[fw_ClientAccountClaims] (
+    [Id] INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [UserId] NVARCHAR(128) NOT NULL REFERENCES [dbo].[fw_ClientAccounts] ([Id]) ON DELETE CASCADE,
+    [ClaimType] NVARCHAR(MAX) NULL,
+    [ClaimValue] NVARCHAR(MAX) NULL
+)
+GO

@@ -1,19 +1,25 @@
 #!/usr/bin/env bash
 # Starts Belrivo on 127.0.0.1: builds if needed, creates the databases on first start and the
 # account "admin" (password from BELRIVO_ADMIN_PASSWORD), then runs fastcgi-mono-server4 behind
-# nginx. BELRIVO_PORT (8080) and BELRIVO_FCGI_PORT (9000) choose the ports; BELRIVO_SITE runs a
-# copy of the site folder instead of 006_BelrivoWeb (the tests do). scripts/stop.sh stops it.
+# nginx, with the speech stand-in (stubs/SpeechService) that Web.config's SpeechServiceUrl points at
+# and the SMTP stand-in (stubs/SmtpPickup) that writes the site's mail into App_Data/Mail.
+# BELRIVO_PORT (8080), BELRIVO_FCGI_PORT (9000), BELRIVO_SPEECH_PORT (8090) and BELRIVO_SMTP_PORT
+# (8025, Web.config's smtp network port) choose the ports;
+# BELRIVO_SITE runs a copy of the site folder instead of 006_BelrivoWeb (the tests do).
+# scripts/stop.sh stops it.
 set -eu
 root=$(cd "$(dirname "$0")/.." && pwd)
 site=${BELRIVO_SITE:-$root/006_BelrivoWeb}
 run=${BELRIVO_RUN:-$root/.run}
 port=${BELRIVO_PORT:-8080}
 fcgi=${BELRIVO_FCGI_PORT:-9000}
+speech=${BELRIVO_SPEECH_PORT:-8090}
+smtp=${BELRIVO_SMTP_PORT:-8025}
 mkdir -p "$run"
 "$root/scripts/stop.sh" >/dev/null 2>&1 || true
 
-dotnet build "$root/Belrivo.sln" -nologo -v q >"$run/build.log" 2>&1 || { cat "$run/build.log"; exit 1; }
-dotnet build "$root/tools/Belrivo.Setup/Belrivo.Setup.csproj" -nologo -v q -o "$run/setup" >>"$run/build.log" 2>&1 || { cat "$run/build.log"; exit 1; }
+flock /tmp/belrivo-build.lock dotnet build "$root/Belrivo.sln" -nologo -v q >"$run/build.log" 2>&1 || { cat "$run/build.log"; exit 1; }
+flock /tmp/belrivo-build.lock dotnet build "$root/tools/Belrivo.Setup/Belrivo.Setup.csproj" -nologo -v q -o "$run/setup" >>"$run/build.log" 2>&1 || { cat "$run/build.log"; exit 1; }
 # The machine key that hashes the staff passwords: made once, kept with the site's data.
 mkdir -p "$site/App_Data"
 if [ ! -f "$site/App_Data/machineKey.config" ]; then
@@ -22,6 +28,11 @@ if [ ! -f "$site/App_Data/machineKey.config" ]; then
 fi
 cp "$site/App_Data/machineKey.config" "$run/setup/machineKey.config"
 mono "$run/setup/Belrivo.Setup.exe" "$site"
+
+python3 "$root/stubs/SpeechService/speech_service.py" "$speech" >"$run/speech.log" 2>&1 &
+echo $! >"$run/speech.pid"
+python3 "$root/stubs/SmtpPickup/smtp_pickup.py" "$smtp" "$site/App_Data/Mail" >"$run/smtp.log" 2>&1 &
+echo $! >"$run/smtp.pid"
 
 export MONO_IOMAP=all
 cd "$site"

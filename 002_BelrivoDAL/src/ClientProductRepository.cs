@@ -33,8 +33,8 @@ namespace Belrivo.DAL
 
 
         /// <summary>
-        /// Only the keyword filters this query, matching as a substring of the product title. With
-        /// no keyword, every row is returned.
+        /// The keyword matches as a substring of the product title; the product and the client,
+        /// when given, must match. With no filter, every row is returned.
         /// </summary>
         public IQueryable<ClientProduct> Find(string keyword = null, Guid? productId = null, Guid? clientId = null)
         {
@@ -44,6 +44,10 @@ namespace Belrivo.DAL
             {
                 query = query.Where(d => d.Product.Title.Contains(keyword));
             }
+            if (productId != null)
+                query = query.Where(d => d.ProductId == productId);
+            if (clientId != null)
+                query = query.Where(d => d.ClientId == clientId);
 
             return query;
         }

@@ -115,7 +115,8 @@ namespace Microsoft.AspNet.Identity.EntityFramework
 
         /// <summary>
         /// A user read earlier through this context takes the values of another instance with
-        /// its Id; an untracked user is attached as modified.
+        /// its Id, except a hash and stamp that instance lacks (a posted form carries none); an
+        /// untracked user is attached as modified.
         /// </summary>
         internal void Update(TUser user)
         {
@@ -123,7 +124,12 @@ namespace Microsoft.AspNet.Identity.EntityFramework
             if (entry.State == EntityState.Detached)
             {
                 var tracked = Users.Local.FirstOrDefault(d => d.Id == user.Id);
-                if (tracked != null) Context.Entry(tracked).CurrentValues.SetValues(user);
+                if (tracked != null)
+                {
+                    user.PasswordHash = user.PasswordHash ?? tracked.PasswordHash;
+                    user.SecurityStamp = user.SecurityStamp ?? tracked.SecurityStamp;
+                    Context.Entry(tracked).CurrentValues.SetValues(user);
+                }
                 else entry.State = EntityState.Modified;
             }
             Context.SaveChanges();

@@ -96,6 +96,9 @@ namespace SqlServerStandIn
                 Restore(restore.Groups[1].Value);
                 return default(T);
             }
+            // x + @p where @p holds text (LINQ to SQL's "a" + x, its constants passed as
+            // parameters): T-SQL's + joins strings, SQLite's || does.
+            statement = Regex.Replace(statement, @"(@\w+)\s*\+|\+\s*(@\w+)", m => IsText(m.Groups[1].Value + m.Groups[2].Value) ? m.Value.Replace("+", "||") : m.Value);
             var command = connection.Inner.CreateCommand();
             command.CommandText = statement;
             command.CommandTimeout = CommandTimeout;
@@ -113,6 +116,13 @@ namespace SqlServerStandIn
             {
                 if (dispose) command.Dispose();
             }
+        }
+
+        private bool IsText(string name)
+        {
+            foreach (SqliteParameter parameter in holder.Parameters)
+                if (parameter.ParameterName.TrimStart('@') == name.TrimStart('@')) return parameter.Value is string;
+            return false;
         }
 
         private object Value(string name)

@@ -36,6 +36,10 @@ namespace SqlServerStandIn
             if (s.Length == 0 || Regex.IsMatch(s, @"^USE\b", Options)) return string.Empty;
             // [dbo].name: SQLite has no schemas.
             s = Regex.Replace(s, @"\[dbo\]\.|\bdbo\.", string.Empty, Options);
+            // INSERT t (..) and DELETE t WHERE .. (INTO and FROM left out, as EF6 writes them):
+            // SQLite needs INSERT INTO t and DELETE FROM t.
+            s = Regex.Replace(s, @"^INSERT\s+(?!INTO\b)", "INSERT INTO ", Options);
+            s = Regex.Replace(s, @"^DELETE\s+(?!FROM\b)", "DELETE FROM ", Options);
             // DECLARE @output TABLE(..) and SELECT .. FROM @output around an INSERT .. OUTPUT:
             // the INSERT's RETURNING (below) hands the generated columns back itself.
             if (Regex.IsMatch(s, @"^DECLARE\s+@\w+\s+TABLE\b|^SELECT\s[^@]*\sFROM\s+@\w+$", Options)) return string.Empty;

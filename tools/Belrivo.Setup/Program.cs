@@ -15,7 +15,7 @@ namespace Belrivo.Setup
     public static class Program
     {
         private const string MembershipSchema = @"
-CREATE TABLE IF NOT EXISTS Users (pId TEXT PRIMARY KEY, Username TEXT, ApplicationName TEXT, Email TEXT, Comment TEXT, Password TEXT, PasswordQuestion TEXT, PasswordAnswer TEXT, IsApproved BOOLEAN, LastActivityDate DATETIME, LastLoginDate DATETIME, LastPasswordChangedDate DATETIME, CreationDate DATETIME, IsOnLine BOOLEAN, IsLockedOut BOOLEAN, LastLockedOutDate DATETIME, FailedPasswordAttemptCount INTEGER, FailedPasswordAttemptWindowStart DATETIME, FailedPasswordAnswerAttemptCount INTEGER, FailedPasswordAnswerAttemptWindowStart DATETIME);
+CREATE TABLE IF NOT EXISTS Users (pId UNIQUEIDENTIFIER PRIMARY KEY, Username TEXT, ApplicationName TEXT, Email TEXT, Comment TEXT, Password TEXT, PasswordQuestion TEXT, PasswordAnswer TEXT, IsApproved BOOLEAN, LastActivityDate DATETIME, LastLoginDate DATETIME, LastPasswordChangedDate DATETIME, CreationDate DATETIME, IsOnLine BOOLEAN, IsLockedOut BOOLEAN, LastLockedOutDate DATETIME, FailedPasswordAttemptCount INTEGER, FailedPasswordAttemptWindowStart DATETIME, FailedPasswordAnswerAttemptCount INTEGER, FailedPasswordAnswerAttemptWindowStart DATETIME);
 CREATE TABLE IF NOT EXISTS Roles (Rolename TEXT, ApplicationName TEXT);
 CREATE TABLE IF NOT EXISTS UsersInRoles (Username TEXT, Rolename TEXT, ApplicationName TEXT);";
 

@@ -63,9 +63,10 @@ namespace Obtanix.Data.Readers
             {
                 try
                 {
-                    // Convert.ChangeType parses with the current culture. Conversion errors are
-                    // swallowed, so result keeps defaultValue.
-                    result = (T)Convert.ChangeType(cell, type);
+                    // The type's converter parses with the current culture (and reads Guids,
+                    // which Convert.ChangeType cannot). Conversion errors are swallowed, so
+                    // result keeps defaultValue.
+                    result = (T)System.ComponentModel.TypeDescriptor.GetConverter(type).ConvertFromString(cell);
                 }
                 catch { }
             }

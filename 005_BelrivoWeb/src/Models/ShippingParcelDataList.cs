@@ -227,21 +227,21 @@ namespace Belrivo.Web.Models
             // character. A key that matches none falls through to the default.
             switch (OrderBy)
             {
-                case "barcode_acs":
+                case "barcode_asc":
                     data = data.OrderBy(d => d.Barcode);
                     break;
                 case "barcode_desc":
                     data = data.OrderByDescending(d => d.Barcode);
                     break;
 
-                case "shipped_acs":
+                case "shipped_asc":
                     data = data.OrderBy(d => d.ShippedUtc);
                     break;
                 case "shipped_desc":
                     data = data.OrderByDescending(d => d.ShippedUtc);
                     break;
 
-                case "deleted_acs":
+                case "deleted_asc":
                     data = data.OrderBy(d => d.DeletedUtc);
                     break;
                 case "deleted_desc":

@@ -82,7 +82,7 @@ namespace Belrivo.Web.Controllers
                         {
                             using (var client = new WebClient())
                             {
-                                client.DownloadFile("http://www.ispeech.org/p/generic/getaudio?action=convert&speed=0&voice=" + this.Url.Encode(voice) + "&text=" + this.Url.Encode(text), filePath);
+                                client.DownloadFile((Obtanix.Configuration.ConfigHelper.GetAppSettingValue("SpeechServiceUrl") ?? "http://www.ispeech.org/") + "p/generic/getaudio?action=convert&speed=0&voice=" + this.Url.Encode(voice) + "&text=" + this.Url.Encode(text), filePath);
                             }
                         }
                         finally

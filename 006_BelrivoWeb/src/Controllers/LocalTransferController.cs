@@ -174,13 +174,13 @@ namespace Belrivo.Web.Controllers
 
                         var relatedData = data.Select(d => d.RelatedTransferItems.First());
                         // A mirrored load-in item that has been transferred onward cannot be
-                        // removed. It is put back in the list so the redisplayed form still shows
-                        // it, and the exception rolls back the scope.
+                        // removed. Its out item is put back in the list so the redisplayed form
+                        // still shows it, and the exception rolls back the scope.
                         var incompleteData = relatedData.Where(d => d.RelatedTransferItems.Count > 0);
 
                         if (incompleteData.Count() > 0)//still used by others
                         {
-                            TransferProducts.Products.AddRange(incompleteData.ToArray().Select(d => new LocalTransferProduct(d)));
+                            TransferProducts.Products.AddRange(incompleteData.ToArray().Select(d => new LocalTransferProduct(d.MainTransferItem)));
                             throw new Exception(string.Format("Can't delete {0}, because they have been used.", string.Join(",", incompleteData.Select(d => "\"" + d.ProductBatch.Product.Title + "\""))));
                         }
 

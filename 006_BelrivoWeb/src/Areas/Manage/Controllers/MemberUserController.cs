@@ -21,11 +21,14 @@ namespace Belrivo.Web.Areas.Manage.Controllers
       Response.Expires = 0;
       CacheArgs(_preKey, _listKeys);
       var model = new Manage.Models.MemberUserDataList();
-      model.Items = Membership.FindUsersByName(string.IsNullOrEmpty(model.Keyword) ? "%%" : model.Keyword, model.CurrentPage - 1, model.PageSize, out model.Total)
+      var keyword = string.IsNullOrEmpty(model.Keyword) ? "%%" : model.Keyword;
+      model.Items = Membership.FindUsersByName(keyword, model.CurrentPage - 1, model.PageSize, out model.Total)
         .Cast<MembershipUser>()
         .Where(d => "admin" != d.UserName)
         .Select(d => new MemberUser(d));
-      model.Total--;
+      // "admin" counts out of the total only when the keyword finds it.
+      if (Membership.FindUsersByName(keyword).Cast<MembershipUser>().Any(d => "admin" == d.UserName))
+        model.Total--;
       return View(IsRequestPartial ? "List" : "Index", model);
     }
 

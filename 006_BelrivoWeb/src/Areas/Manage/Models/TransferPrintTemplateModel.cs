@@ -16,6 +16,7 @@ namespace Belrivo.Web.Areas.Manage.Models
     [Display(Name = "Header template")]
     [DataType(DataType.MultilineText)]
     [UIHint("Editor")]
+    [DisplayFormat(ConvertEmptyStringToNull = false)]
     public string Header { get; set; }
 
     [Display(Name = "Body template")]
@@ -27,16 +28,19 @@ namespace Belrivo.Web.Areas.Manage.Models
     [Display(Name = "Footer template")]
     [DataType(DataType.MultilineText)]
     [UIHint("Editor")]
+    [DisplayFormat(ConvertEmptyStringToNull = false)]
     public string Footer { get; set; }
 
     [Display(Name = "Common block 1 template")]
     [DataType(DataType.MultilineText)]
     [UIHint("Editor")]
+    [DisplayFormat(ConvertEmptyStringToNull = false)]
     public string CommonBlock1 { get; set; }
 
     [Display(Name = "Common block 2 template")]
     [DataType(DataType.MultilineText)]
     [UIHint("Editor")]
+    [DisplayFormat(ConvertEmptyStringToNull = false)]
     public string CommonBlock2 { get; set; }
   }
 }

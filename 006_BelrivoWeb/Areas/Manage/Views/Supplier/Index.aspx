@@ -1,0 +1,12 @@
+<%@ Page Title="Suppliers" Language="C#" MasterPageFile="~/Views/Shared/Site.Master" Inherits="System.Web.Mvc.ViewPage<SupplierDataList>" %>
+<asp:Content ContentPlaceHolderID="TitleContent" runat="server">Suppliers</asp:Content>
+<asp:Content ContentPlaceHolderID="MainContent" runat="server">
+    <h1>Suppliers</h1>
+    <form method="get" action="<%= Url.Action("Index") %>">
+        <input type="text" name="keyword" value="<%: Model.Keyword %>" />
+        <input type="submit" value="Search" />
+    </form>
+    <p><%= Html.ActionLink("Add supplier", "Edit") %>
+        <button onclick="return obtanix.postChecked('<%= Url.Action("Delete") %>', '#list');">Delete selected</button></p>
+    <div id="list"><% Html.RenderPartial("List", Model); %></div>
+</asp:Content>

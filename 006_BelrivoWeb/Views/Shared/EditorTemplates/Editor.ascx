@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="System.Web.Mvc.ViewUserControl" %>
+<%= Html.TextArea("", Model as string, 12, 80, null) %>
