@@ -98,9 +98,16 @@ namespace iTextSharp.tool.xml
             }
             using (var reader = new StreamReader(html, encoding))
             {
-                foreach (var element in HtmlWorker.ParseToList(reader, cssFiles.ToStyleSheet()))
+                // A div styled page-break-after: always (as the check sheets put before their
+                // attachment) ends the page: what follows it starts a new one.
+                var pages = Regex.Split(reader.ReadToEnd(), @"<div[^>]*page-break-after\s*:\s*always[^>]*>.*?</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                for (int i = 0; i < pages.Length; i++)
                 {
-                    document.Add(element);
+                    if (i > 0) document.NewPage();
+                    foreach (var element in HtmlWorker.ParseToList(new StringReader(pages[i]), cssFiles.ToStyleSheet()))
+                    {
+                        document.Add(element);
+                    }
                 }
             }
         }

@@ -154,7 +154,7 @@ namespace Belrivo.Tests
             Assert.False(list.RouteValueData.ContainsKey("k"));
 
             const string query = "keyword=a&pageNumber=2&pageSize=5";
-            var request = new HttpRequestWrapper(new HttpRequest("", "http://x/?" + query, query));
+            var request = new FakeRequest(query);
             var ext = new ExtDataList<object>(new RouteData(), request);
             Assert.Equal(new object[] { "a", 2, 5, "" }, new object[] { ext.Keyword, ext.CurrentPage, ext.PageSize, ext.OrderBy });
             Assert.Equal("a", ext.RouteValueData["keyword"]);
@@ -164,6 +164,15 @@ namespace Belrivo.Tests
             var routeData = new RouteData();
             routeData.Values["pageNumber"] = "4";
             Assert.Equal(4, new ExtDataList<object>(routeData, request).CurrentPage);
+        }
+
+        // A real HttpRequest (like HttpUtility) would start Mono's web configuration, which then
+        // hides this test assembly's own configuration file from the database tests.
+        private class FakeRequest : HttpRequestBase
+        {
+            private readonly Dictionary<string, string> values;
+            public FakeRequest(string query) { values = query.Split('&').Select(d => d.Split('=')).ToDictionary(d => d[0], d => d[1]); }
+            public override string this[string key] { get { string v; return values.TryGetValue(key, out v) ? v : null; } }
         }
 
         private class FakeResponse : HttpResponseBase

@@ -13,7 +13,7 @@
         <tr><th>Status</th><td id="status"><%= Model.IsDraft ? "Draft" : "Completed" %></td></tr>
         <tr><th>Client</th><td><%: Model.Client == null ? "" : Model.Client.Name %></td></tr>
         <tr><th>Dispatch date &amp; time</th><td><%= Model.Date.ToString("dd/MM/yyyy HH:mm") %></td></tr>
-        <tr><th>Load-ins</th><td><% foreach (var rel in Model.ClientTransferRelations1) { %><%= Html.ActionLink(rel.ClientTransfer.Code, "Details", "LoadIn", new { id = rel.TransferId }, null) %> <% } %></td></tr>
+        <tr><th>Load-ins</th><td><% if (Model.TransferFrom != null) { %><%= Html.ActionLink(Model.TransferFrom.Code, "Details", "LoadIn", new { id = Model.TransferFromId }, null) %> <% } %><% foreach (var rel in Model.ClientTransferRelations1) { %><%= Html.ActionLink(rel.ClientTransfer.Code, "Details", "LoadIn", new { id = rel.TransferId }, null) %> <% } %></td></tr>
         <tr><th>Destination</th><td><%: Model.ToLocation %></td></tr>
         <tr><th>RMP</th><td><%: Model.ToRMP %></td></tr>
         <tr><th>Transport company</th><td><%: Model.TransportCompany %></td></tr>

@@ -41,7 +41,9 @@
             return false;
         }
         function editLine(id) {
-            $.get('<%= Url.Action("EditProduct") %>', { id: id, CurrentLoadOutProducts: $('#CurrentLoadOutProducts').val(), loadInId: $('#LoadInId').val() }, function (h) { $('#editProduct').html(h); });
+            var data = { CurrentLoadOutProducts: $('#CurrentLoadOutProducts').val(), loadInId: $('#LoadInId').val() };
+            if (id) data.id = id;
+            $.get('<%= Url.Action("EditProduct") %>', data, function (h) { $('#editProduct').html(h); });
             return false;
         }
         $('#loadInPick').change(function () { $('#LoadInId').val(($(this).val() || []).join(',')); editLine(''); });

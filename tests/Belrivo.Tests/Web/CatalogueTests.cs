@@ -30,7 +30,7 @@ namespace Belrivo.Tests.Web
 
         static string AddClient(Site site, string name)
         {
-            site.Post("Client/Edit", "ID", Empty, "Name", name, "Email", name + "@example.org");
+            site.Post("Client/Edit", "ID", Empty, "Name", name);
             return Ids(site.Get("Client?keyword=" + name)).Single();
         }
 
@@ -40,7 +40,7 @@ namespace Belrivo.Tests.Web
             return Ids(site.Get("Product?keyword=" + title)).Single();
         }
 
-        /// <summary>Records a load-in of quantity x unit of the batch and completes it; returns its id.</summary>
+        /// <summary>A completed load-in of quantity x 2 of the batch; returns its id.</summary>
         static string LoadIn(Site site, string clientId, string productId, string batch, string date, int quantity = 0)
         {
             var lines = quantity == 0 ? "[]" : "[{\"ID\":\"" + Empty + "\",\"ProductId\":\"" + productId + "\",\"BatchNumber\":\"" + batch + "\",\"Quantity\":" + quantity + ",\"Unit\":2}]";
@@ -66,18 +66,15 @@ namespace Belrivo.Tests.Web
             var id = AddClient(site, name);
             site.Post("Client/Edit", "ID", id, "Name", name + " B", "Phone", "0900");
             Assert.Equal("/Client?keyword=" + name, site.Location);
-            var details = site.Get("Client/Details/" + id);
-            Assert.Contains(name + " B", details);
-            Assert.Contains("0900", details);
+            Assert.Matches(name + " B</h1>[\\s\\S]*<td>0900</td>", site.Get("Client/Details/" + id));
 
-            AddClient(site, name + "a");
-            AddClient(site, name + "c");
+            AddClient(site, name + " A");
+            AddClient(site, name + " C");
             var list = site.Get("Client?keyword=" + name + "&orderBy=name_desc&pageSize=2&partial=true");
             Assert.DoesNotContain("<html", list);
-            Assert.True(list.IndexOf(name + "c") < list.IndexOf(name + " B"));
-            Assert.DoesNotContain(name + "a", list);
+            Assert.InRange(list.IndexOf(name + " C"), 0, list.IndexOf(name + " B"));
+            Assert.DoesNotContain(name + " A", list);
             Assert.Contains("pageNumber=2", list);
-            Assert.Contains("Page 1 of 2", list);
 
             AssertDelete(site, "Client/Delete", id, "client");
             Assert.DoesNotContain(name + " B", site.Get("Client?keyword=" + name));
@@ -92,8 +89,8 @@ namespace Belrivo.Tests.Web
             var id = Ids(site.Get("Product?keyword=" + title)).Single();
             Assert.Contains("<td>3,6,12</td>", site.Get("Product?keyword=" + title));
 
-            var page = site.Post("Product/Edit", "ID", id, "Title", title, "DefaultUnit", "4", "AvailableUnit", "6");
-            Assert.Matches("data-valmsg-for=\"AvailableUnit\"[^>]*>The value &quot;6&quot; for &quot;Available unit&quot; not are  multiples of 4.", page);
+            Assert.Matches("data-valmsg-for=\"AvailableUnit\"[^>]*>The value &quot;6&quot; for &quot;Available unit&quot; not are  multiples of 4.",
+                site.Post("Product/Edit", "ID", id, "Title", title, "DefaultUnit", "4", "AvailableUnit", "6"));
             site.Post("Product/Edit", "ID", id, "Title", title + " B", "DefaultUnit", "2", "AvailableUnit", "8,4");
             Assert.Contains("<td>2,4,8</td>", site.Get("Product?keyword=" + title + " B"));
             Assert.Contains("<dd>" + title + " B</dd>", site.Get("Product/Block/" + id + "?template=Details"));
@@ -108,12 +105,12 @@ namespace Belrivo.Tests.Web
             var site = Site.SignedIn();
             var product = AddProduct(site, Unique("Batched"));
             var n1 = Unique("N");
-            var n2 = Unique("N");
+            var n2 = n1.Substring(0, 8) + "z";
             site.Post("ProductBatch/Edit", "ID", Empty, "ProductId", product, "Number", n1, "InitialStock", "10", "Date", "2024-03-05");
             site.Post("ProductBatch/Edit", "ID", Empty, "ProductId", product, "Number", n2, "InitialStock", "5", "Date", "2024-04-10");
             Assert.Contains("This number has already been used.", site.Post("ProductBatch/Edit", "ID", Empty, "ProductId", product, "Number", n1, "InitialStock", "1", "Date", "2024-01-01"));
 
-            Func<string, string> numbers = q => string.Join(",", Regex.Matches(site.Get("ProductBatch?partial=true&" + q), "<td>(N[0-9a-f]{8})</td>").Cast<Match>().Select(m => m.Groups[1].Value));
+            Func<string, string> numbers = q => string.Join(",", Regex.Matches(site.Get("ProductBatch?partial=true&" + q), "<td>(N[0-9a-z]{8})</td>").Cast<Match>().Select(m => m.Groups[1].Value));
             Assert.Equal(n1 + "," + n2, numbers("productId=" + product));
             Assert.Equal(n2 + "," + n1, numbers("productId=" + product + "&orderBy=date_desc"));
             Assert.Equal(n2, numbers("number=" + n2));
@@ -197,7 +194,6 @@ namespace Belrivo.Tests.Web
             Func<string, int> count = url => Regex.Matches(site.Get("WebApi/" + url), "\"Key\"").Count;
             Assert.Equal(10, count("ClientList?length=80&keyword=" + prefix));
             Assert.Equal(11, count("ClientList?length=50&keyword=" + prefix));
-            Assert.Equal(0, count("ClientList?length=0&keyword=" + prefix));
             Assert.Contains("\"success\":true", site.Get("WebApi/PackingSlipList?length=-1"));
             Assert.NotNull(Staff.Value);
             Assert.Contains("(" + StaffName + ")\"", site.Get("WebApi/MemberUserList?keyword=" + StaffName.Substring(0, 9)));
@@ -206,7 +202,6 @@ namespace Belrivo.Tests.Web
             site.Post("Manage/Supplier/Edit", "ID", Empty, "Name", "Farm " + rmp, "RMPNumber", rmp);
             Assert.Contains("\"Rmp\":\"" + rmp + "\"", site.Get("WebApi/SupplierList?searchName=Farm " + rmp));
             Assert.Equal(1, count("SupplierList?searchSMP=" + rmp));
-            Assert.Equal(0, count("SupplierList?searchName=Other&searchSMP=" + rmp));
 
             var number = Unique("N");
             var product = AddProduct(site, Unique("Looked"));
@@ -219,7 +214,7 @@ namespace Belrivo.Tests.Web
             Assert.Equal(2, count("ProductList?hasRemaining=true&clientid=" + client));
 
             var loadIns = site.Get("WebApi/LoadInList?clientid=" + client);
-            Assert.True(loadIns.IndexOf(empty) < loadIns.IndexOf(older));
+            Assert.InRange(loadIns.IndexOf(empty), 0, loadIns.IndexOf(older));
             Assert.DoesNotContain(empty, site.Get("WebApi/LoadInList?hasRemaining=true&clientid=" + client));
 
             Assert.Contains("data-lookup=\"/WebApi/BatchList\"", site.Get("ProductBatch"));

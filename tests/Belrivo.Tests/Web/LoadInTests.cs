@@ -3,7 +3,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Web;
 using Xunit;
 
 namespace Belrivo.Tests.Web
@@ -60,7 +59,7 @@ namespace Belrivo.Tests.Web
 
         private static string Hidden(string page)
         {
-            return HttpUtility.HtmlDecode(Match(page, "id=\"CurrentLoadInProducts\" name=\"CurrentLoadInProducts\" value=\"([^\"]*)\""));
+            return System.Net.WebUtility.HtmlDecode(Match(page, "id=\"CurrentLoadInProducts\" name=\"CurrentLoadInProducts\" value=\"([^\"]*)\""));
         }
 
         [Fact]
@@ -93,6 +92,9 @@ namespace Belrivo.Tests.Web
             var code = Unique("L");
             var client = NewClient(site, Unique("c"));
             var product = NewProduct(site, Unique("p"));
+            var page = site.Get("LoadIn/Edit");
+            Assert.Contains("value=\"" + DateTime.Today.ToString("yyyy-MM-dd") + " 15:00\"", page);
+            Assert.Contains("name=\"ConditionOfVehicle\" type=\"radio\" value=\"Unsatisfactory\"", page);
 
             var json = site.Post("LoadIn/EditProduct", true, "CurrentLoadInProducts", "", "ID", Guid.Empty.ToString(), "ProductId", product, "BatchNumber", "B1", "UsedByDate", "2025-06-30", "Quantity", "3", "Unit", "10");
             Assert.Contains("\"success\":true", json);
@@ -100,7 +102,7 @@ namespace Belrivo.Tests.Web
             Assert.Contains(product, lines);
 
             // the plain form: the same product and batch merge into the smaller unit (3 x 10 + 4 x 5 = 10 x 5)
-            var page = site.Post("LoadIn/EditProduct", "CurrentLoadInProducts", lines, "ID", Guid.Empty.ToString(), "ProductId", product, "BatchNumber", "B1", "Quantity", "4", "Unit", "5");
+            page = site.Post("LoadIn/EditProduct", "CurrentLoadInProducts", lines, "ID", Guid.Empty.ToString(), "ProductId", product, "BatchNumber", "B1", "Quantity", "4", "Unit", "5");
             Assert.Matches(@"<td>B1</td>\s*<td>30/06/2025</td>\s*<td>10</td>\s*<td>5</td>", page);
             page = site.Post("LoadIn/EditProduct", "CurrentLoadInProducts", Hidden(page), "ID", Guid.Empty.ToString(), "ProductId", product, "BatchNumber", "B2", "Quantity", "1", "Unit", "5");
             Assert.Contains("<td>B2</td>", page);
@@ -158,7 +160,7 @@ namespace Belrivo.Tests.Web
             var id = Record(site, code, NewClient(site, Unique("c")), NewProduct(site, Unique("p")));
             var page = site.Post("Manage/Template/LoadInPrint", "Header", "<p>Head {{Code}}</p>", "Body", "<p>Sheet {{Code}} vehicle {{VehicleRegistration}}</p>", "Footer", "<p>Foot</p>");
             Assert.Contains("Saved.", page);
-            Assert.Contains("Sheet {{Code}} vehicle {{VehicleRegistration}}", HttpUtility.HtmlDecode(site.Get("Manage/Template/LoadInPrint")));
+            Assert.Contains("Sheet {{Code}} vehicle {{VehicleRegistration}}", System.Net.WebUtility.HtmlDecode(site.Get("Manage/Template/LoadInPrint")));
 
             site.Get("LoadIn/Details/" + id + "?template=checksheet");
             Assert.Equal("application/pdf", site.LastContentType);
@@ -200,18 +202,19 @@ namespace Belrivo.Tests.Web
             Assert.DoesNotContain(">" + free + "<", page);
         }
 
-        /// <summary>The text of the PDF's content streams (FlateDecode: zlib, whose 2-byte header DeflateStream skips).</summary>
+        // The PDF's content streams, inflated (zlib: DeflateStream after the 2-byte header).
         private static string PdfText(byte[] pdf)
         {
-            var raw = Encoding.GetEncoding("ISO-8859-1").GetString(pdf);
+            var latin1 = Encoding.GetEncoding("ISO-8859-1");
+            var raw = latin1.GetString(pdf);
             var text = new StringBuilder();
             foreach (Match m in Regex.Matches(raw, "stream\r?\n(.*?)endstream", RegexOptions.Singleline))
             {
-                var bytes = Encoding.GetEncoding("ISO-8859-1").GetBytes(m.Groups[1].Value);
+                var bytes = latin1.GetBytes(m.Groups[1].Value);
                 try
                 {
                     using (var inflate = new DeflateStream(new MemoryStream(bytes, 2, bytes.Length - 2), CompressionMode.Decompress))
-                    using (var reader = new StreamReader(inflate, Encoding.GetEncoding("ISO-8859-1")))
+                    using (var reader = new StreamReader(inflate, latin1))
                         text.Append(reader.ReadToEnd());
                 }
                 catch (InvalidDataException)

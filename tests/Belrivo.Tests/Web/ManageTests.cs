@@ -148,6 +148,7 @@ namespace Belrivo.Tests.Web
             var site = Site.SignedIn();
             var u = Unique("n");
             var type = Unique("B");
+            site.Get("Manage/DatabaseBackup");
             Assert.Contains("The Note cannot contain special characters.", site.Post("Manage/DatabaseBackup/Backup", "Note", "bad note!"));
             site.Post("Manage/Template/Edit?type=" + type, "Type", type, "Content", "before");
             Assert.Contains("Backed up.", site.Post("Manage/DatabaseBackup/Backup", "Note", u + "a"));
