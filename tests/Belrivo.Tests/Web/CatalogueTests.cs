@@ -3,6 +3,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
+using static Belrivo.Tests.Web.Site;
+
 namespace Belrivo.Tests.Web
 {
     /// <summary>Clients, products, batches, client products, suppliers and the form lookups.</summary>
@@ -18,10 +20,6 @@ namespace Belrivo.Tests.Web
             return Site.SignedIn(StaffName, "staff-pass1");
         });
 
-        static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
 
         static string[] Ids(string page)
         {

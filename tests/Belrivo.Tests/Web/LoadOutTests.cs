@@ -4,20 +4,15 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
+using static Belrivo.Tests.Web.Site;
+
 namespace Belrivo.Tests.Web
 {
     public class LoadOutTests
     {
         private const string Id = "([0-9a-f-]{36})";
 
-        private static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        private static string Match(string text, string pattern)
-        {
-            var match = Regex.Match(text, pattern);
-            Assert.True(match.Success, pattern);
-            return match.Groups[1].Value;
-        }
 
         /// <summary>A client and its completed load-in of batch A (4 x 5) and batch B (7 x 1).</summary>
         private class Stock

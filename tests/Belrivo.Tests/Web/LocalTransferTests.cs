@@ -2,22 +2,12 @@ using System;
 using System.Text.RegularExpressions;
 using Xunit;
 
+using static Belrivo.Tests.Web.Site;
+
 namespace Belrivo.Tests.Web
 {
     public class LocalTransferTests
     {
-        private static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        private static string Match(string page, string pattern)
-        {
-            var match = Regex.Match(page, pattern);
-            Assert.True(match.Success, pattern);
-            return match.Groups[1].Value;
-        }
-
         private static string Key(Site site, string path, string name)
         {
             return Match(site.Get("WebApi/" + path + "?keyword=" + name), "\"Key\":\"([0-9a-f-]{36})\"");

@@ -4,22 +4,12 @@ using System.Text.RegularExpressions;
 using Belrivo.ClientSystem;
 using Xunit;
 
+using static Belrivo.Tests.Web.Site;
+
 namespace Belrivo.Tests.Web
 {
     public class ManageTests
     {
-        private static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        private static string Match(string page, string pattern)
-        {
-            var match = Regex.Match(page, pattern);
-            Assert.True(match.Success, pattern);
-            return match.Groups[1].Value;
-        }
-
         private static string StaffKey(Site site, string userName)
         {
             return Match(site.Get("Manage/MemberUser?keyword=" + userName), "Edit/([0-9a-f-]{36})\">" + userName + "<");

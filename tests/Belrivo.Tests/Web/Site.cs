@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
+using Xunit;
 
 namespace Belrivo.Tests.Web
 {
@@ -25,6 +27,20 @@ namespace Belrivo.Tests.Web
 
         /// <summary>The path and query of the page the last request ended on.</summary>
         public string Location { get; private set; }
+
+        /// <summary>A name no other test uses.</summary>
+        public static string Unique(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        /// <summary>The first group of the pattern's match in the text; fails the test when none.</summary>
+        public static string Match(string text, string pattern)
+        {
+            var match = Regex.Match(text, pattern);
+            Assert.True(match.Success, pattern);
+            return match.Groups[1].Value;
+        }
 
         public static Site SignedIn(string userName = "admin", string password = null)
         {

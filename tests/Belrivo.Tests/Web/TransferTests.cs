@@ -4,6 +4,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
+using static Belrivo.Tests.Web.Site;
+
 namespace Belrivo.Tests.Web
 {
     public class TransferTests
@@ -71,12 +73,6 @@ namespace Belrivo.Tests.Web
             return DateTime.Today.AddDays(days).ToString("yyyy-MM-dd");
         }
 
-        private static string Match(string text, string pattern)
-        {
-            var match = Regex.Match(text, pattern);
-            Assert.True(match.Success, pattern);
-            return match.Groups[1].Value;
-        }
 
         [Fact]
         public void TransferHistoryFiltersOrderAndPaging()
