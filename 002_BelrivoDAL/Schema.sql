@@ -78,7 +78,7 @@ CREATE TABLE [dbo].[fw_ClientTransfer] (
     [IsDraft] BIT NOT NULL,
     [Operator] NVARCHAR(100) NULL,
     [Logs] NVARCHAR(MAX) NULL,
-    [PackingSlipId] UNIQUEIDENTIFIER NULL REFERENCES [dbo].[fw_PackingSlip] ([ID]),
+    [PackingSlipId] UNIQUEIDENTIFIER NULL REFERENCES [dbo].[fw_PackingSlip] ([ID]) ON DELETE SET NULL,
     [IsLocal] BIT NOT NULL,
     [Notes] NVARCHAR(MAX) NULL,
     [EdIdentification] NVARCHAR(128) NULL,

@@ -209,7 +209,6 @@ namespace Belrivo.Tests.Web
             Assert.Matches(@"/MediaBox\s*\[\s*0\s+0\s+842\s+595\s*\]", Pdf(site, 1));
 
             Assert.Contains("Permission denied.", Clerk(site).Post("PackingSlip/Delete", "id", slip));
-            site.Post("LoadOut/Packing", "id", a, "remove", "true");
             Assert.Contains("\"success\":true", site.Post("PackingSlip/Delete", "id", slip));
             Assert.DoesNotContain(">" + reference + "<", site.Get("PackingSlip?keyword=" + reference));
         }
