@@ -120,6 +120,9 @@ CREATE TABLE [dbo].[fw_Template] (
     [Content] NVARCHAR(MAX) NOT NULL
 )
 GO
+-- A packing slip prints its body only from this template, so a new database holds the plainest one.
+INSERT INTO [dbo].[fw_Template] ([Type], [Content]) VALUES (N'PackingSlipPrintBody', N'{{ProductList}}')
+GO
 -- ASP.NET Identity's users, roles and their links, as ClientAccountDbContext maps them (EF6).
 CREATE TABLE [dbo].[fw_ClientRoles] (
     [Id] NVARCHAR(128) NOT NULL PRIMARY KEY,

@@ -45,9 +45,13 @@ namespace Belrivo.DAL
                 query = query.Where(d => d.Product.Title.Contains(keyword));
             }
             if (productId != null)
+            {
                 query = query.Where(d => d.ProductId == productId);
+            }
             if (clientId != null)
+            {
                 query = query.Where(d => d.ClientId == clientId);
+            }
 
             return query;
         }

@@ -16,12 +16,16 @@ namespace CsvHelper
             parser.SetDelimiters(",");
         }
 
-        /// <summary>The first record, read by the first call to Read.</summary>
+        /// <summary>
+        /// The first record, read by the first call to Read.
+        /// </summary>
         public string[] FieldHeaders { get; private set; }
 
         public string[] CurrentRecord { get; private set; }
 
-        /// <summary>Moves to the next record; the first call reads the header record first.</summary>
+        /// <summary>
+        /// Moves to the next record; the first call reads the header record first.
+        /// </summary>
         public bool Read()
         {
             if (FieldHeaders == null)

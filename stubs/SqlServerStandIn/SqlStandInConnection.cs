@@ -38,7 +38,9 @@ namespace SqlServerStandIn
             }
         }
 
-        /// <summary>The Initial Catalog: the name SQL Server knows the database by.</summary>
+        /// <summary>
+        /// The Initial Catalog: the name SQL Server knows the database by.
+        /// </summary>
         public override string Database { get { return database; } }
 
         public override string DataSource { get { return dataSource; } }
@@ -85,7 +87,9 @@ namespace SqlServerStandIn
             return new SqlStandInTransaction(this, Inner.BeginTransaction(level));
         }
 
-        /// <summary>The factory that EF6 finds this connection's provider by.</summary>
+        /// <summary>
+        /// The factory that EF6 finds this connection's provider by.
+        /// </summary>
         protected override DbProviderFactory DbProviderFactory { get { return SqlStandInFactory.Instance; } }
 
         protected override DbCommand CreateDbCommand() { return new SqlStandInCommand { Connection = this }; }

@@ -15,7 +15,9 @@ namespace SqlServerStandIn
 
         private SqlStandInProviderServices() { }
 
-        /// <summary>The SQL Server 2008 dialect, the one LINQ to SQL writes too.</summary>
+        /// <summary>
+        /// The SQL Server 2008 dialect, the one LINQ to SQL writes too.
+        /// </summary>
         protected override string GetDbProviderManifestToken(DbConnection connection) { return "2008"; }
 
         protected override DbProviderManifest GetDbProviderManifest(string manifestToken)
@@ -29,7 +31,9 @@ namespace SqlServerStandIn
             return CreateCommandDefinition(CloneDbCommand(prototype));
         }
 
-        /// <summary>A SqlStandInCommand with the text and parameters of the one given.</summary>
+        /// <summary>
+        /// A SqlStandInCommand with the text and parameters of the one given.
+        /// </summary>
         protected override DbCommand CloneDbCommand(DbCommand fromDbCommand)
         {
             var command = new SqlStandInCommand { CommandText = fromDbCommand.CommandText };

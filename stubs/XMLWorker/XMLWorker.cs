@@ -88,7 +88,9 @@ namespace iTextSharp.tool.xml
             return new CssFile("");
         }
 
-        /// <summary>Parses the HTML (and the CSS, when given) and adds its elements to the open document.</summary>
+        /// <summary>
+        /// Parses the HTML (and the CSS, when given) and adds its elements to the open document.
+        /// </summary>
         public void ParseXHtml(PdfWriter writer, Document document, Stream html, Stream css, Encoding encoding)
         {
             var cssFiles = new CssFilesImpl();
@@ -199,7 +201,9 @@ namespace iTextSharp.tool.xml.parser
             listeners.Add(worker);
         }
 
-        /// <summary>Parses the HTML with the CSS of the listener's resolver and hands the elements down its pipeline.</summary>
+        /// <summary>
+        /// Parses the HTML with the CSS of the listener's resolver and hands the elements down its pipeline.
+        /// </summary>
         public void Parse(TextReader reader)
         {
             var html = reader.ReadToEnd();

@@ -13,7 +13,9 @@ using Xunit;
 
 namespace Belrivo.Tests
 {
-    /// <summary>A table that Ordering&lt;T&gt;'s caller maps itself.</summary>
+    /// <summary>
+    /// A table that Ordering&lt;T&gt;'s caller maps itself.
+    /// </summary>
     [Table(Name = "OrderedRow")]
     public class OrderedRow
     {

@@ -166,6 +166,16 @@ namespace Belrivo.Tests
             Assert.Equal(4, new ExtDataList<object>(routeData, request).CurrentPage);
         }
 
+        [Fact]
+        public void DataListBecomesAListOfObjectsOfTheSamePage()
+        {
+            var list = new DataList<string> { Keyword = "tea", OrderBy = "Name", PageSize = 2, CurrentPage = 2 };
+            list.FillData(new[] { "a", "b", "c", "d", "e" });
+            DataList<object> objects = list;
+            Assert.Equal(new object[] { "c", "d" }, objects.Items);
+            Assert.Equal(new object[] { 5, 2, 2, "tea", "Name" }, new object[] { objects.Total, objects.CurrentPage, objects.PageSize, objects.Keyword, objects.OrderBy });
+        }
+
         // A real HttpRequest (like HttpUtility) would start Mono's web configuration, which then
         // hides this test assembly's own configuration file from the database tests.
         private class FakeRequest : HttpRequestBase

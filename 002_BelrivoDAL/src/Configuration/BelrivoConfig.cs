@@ -8,28 +8,36 @@ namespace Belrivo.Configuration
     /// </summary>
     public class BelrivoConfig : ConfigurationSectionBase<BelrivoConfig>
     {
-        /// <summary>The name of the connection string of the Belrivo database.</summary>
+        /// <summary>
+        /// The name of the connection string of the Belrivo database.
+        /// </summary>
         [ConfigurationProperty("connectionStringName", DefaultValue = "BelrivoConnectionString")]
         public string ConnectionStringName
         {
             get { return (string)this["connectionStringName"]; }
         }
 
-        /// <summary>The virtual path of the folder that holds the database backups.</summary>
+        /// <summary>
+        /// The virtual path of the folder that holds the database backups.
+        /// </summary>
         [ConfigurationProperty("databaseBackupDir", DefaultValue = "~/App_Data/Backup")]
         public string DatabaseBackupDir
         {
             get { return (string)this["databaseBackupDir"]; }
         }
 
-        /// <summary>What a new load-out is given.</summary>
+        /// <summary>
+        /// What a new load-out is given.
+        /// </summary>
         [ConfigurationProperty("loadOut")]
         public LoadOutElement LoadOut
         {
             get { return (LoadOutElement)this["loadOut"]; }
         }
 
-        /// <summary>Where a new packing slip is sent from.</summary>
+        /// <summary>
+        /// Where a new packing slip is sent from.
+        /// </summary>
         [ConfigurationProperty("packingSlip")]
         public PackingSlipElement PackingSlip
         {

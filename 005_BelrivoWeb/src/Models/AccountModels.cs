@@ -49,7 +49,9 @@ namespace Belrivo.Web.Models
         {
         }
 
-        /// <summary>Takes the user's names and email; a null user leaves them empty.</summary>
+        /// <summary>
+        /// Takes the user's names and email; a null user leaves them empty.
+        /// </summary>
         public EditProfileModel(MemberUser user)
         {
             if (user != null)
@@ -60,7 +62,9 @@ namespace Belrivo.Web.Models
             }
         }
 
-        /// <summary>Writes the names and email to the user; MemberUser.Save stores them.</summary>
+        /// <summary>
+        /// Writes the names and email to the user; MemberUser.Save stores them.
+        /// </summary>
         public void Update(MemberUser user)
         {
             user.FirstName = FirstName;

@@ -12,7 +12,9 @@ namespace Belrivo.Web.Models
 
     public static class BelrivoRoles
     {
-        /// <summary>Whether the signed-in user is in the Administrator role.</summary>
+        /// <summary>
+        /// Whether the signed-in user is in the Administrator role.
+        /// </summary>
         public static bool IsAdministrator()
         {
             var user = HttpContext.Current == null ? null : HttpContext.Current.User;

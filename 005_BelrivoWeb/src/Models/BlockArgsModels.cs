@@ -12,7 +12,9 @@ namespace Belrivo.Web.Models
     {
     }
 
-    /// <summary>The block of one element of type T, found by its id.</summary>
+    /// <summary>
+    /// The block of one element of type T, found by its id.
+    /// </summary>
     public class FieldBlockArgs<T> : BlockArgs
     {
         public Guid Id { get; set; }

@@ -18,7 +18,9 @@ namespace Belrivo.Web.Models
 
         public List<ShippingParcel> MergeItems { get; set; }
 
-        /// <summary>Whether known barcodes take the file's values.</summary>
+        /// <summary>
+        /// Whether known barcodes take the file's values.
+        /// </summary>
         public bool AutoMerge { get; set; }
 
         public bool Success { get; set; }

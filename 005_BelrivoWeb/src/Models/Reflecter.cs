@@ -5,7 +5,9 @@ namespace Belrivo.Web.Models
 {
     public static class Reflecter
     {
-        /// <summary>The name of the property the expression reads, e.g. d => d.Code gives "Code".</summary>
+        /// <summary>
+        /// The name of the property the expression reads, e.g. d => d.Code gives "Code".
+        /// </summary>
         public static string GetName<T>(Expression<Func<T, object>> expression)
         {
             var body = expression.Body is UnaryExpression ? ((UnaryExpression)expression.Body).Operand : expression.Body;

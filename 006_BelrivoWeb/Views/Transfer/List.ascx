@@ -6,7 +6,7 @@
     <% foreach (var item in Model.Items) { var controller = item.IsLocal ? "LocalTransfer" : item.IsLoadOut ? "LoadOut" : "LoadIn"; %>
     <tr>
         <td><input type="checkbox" name="id" value="<%= item.ID %>" /></td>
-        <td><%= Html.ActionLink(item.Code, "Details", controller, new { id = item.ID }, null) %></td>
+        <td><%= Html.ActionLink(item.Code, "Details", controller, new { id = item.IsLocal && !item.IsLoadOut ? item.TransferFromId : item.ID }, null) %></td>
         <td><%= item.Date.ToString("dd/MM/yyyy HH:mm") %></td>
         <td><%: item.Client == null ? "" : item.Client.Name %></td>
         <td><%= item.IsLocal ? "Local transfer" : item.IsLoadOut ? "Load-out" : "Load-in" %></td>

@@ -7,7 +7,7 @@
     <tr>
         <td><input type="checkbox" name="id" value="<%= item.ID %>" /></td>
         <td><%= t.Date.ToString("dd/MM/yyyy HH:mm") %></td>
-        <td><%= Html.ActionLink(t.Code, "Details", t.IsLocal ? "LocalTransfer" : t.IsLoadOut ? "LoadOut" : "LoadIn", new { id = t.ID }, null) %></td>
+        <td><%= Html.ActionLink(t.Code, "Details", t.IsLocal ? "LocalTransfer" : t.IsLoadOut ? "LoadOut" : "LoadIn", new { id = t.IsLocal && !t.IsLoadOut ? t.TransferFromId : t.ID }, null) %></td>
         <td><%: t.Client.Name %></td><td><%= t.IsLoadOut ? "Out" : "In" %><%= t.IsDraft ? " (draft)" : "" %></td>
         <td><%: item.ProductBatch.Product.Title %></td><td><%: item.ProductBatch.Number %></td>
         <td><%= item.Quantity %></td><td><%= item.Unit %></td><td><%= t.IsLoadOut ? "" : item.RemainingStock.ToString() %></td>

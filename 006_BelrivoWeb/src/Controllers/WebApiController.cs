@@ -147,7 +147,7 @@ namespace Belrivo.Web.Controllers
             var response = new JsonResponse();
             try
             {
-                response.data = PackingSlipRepository.Find(keywrod: keyword).Take(length).Select(d => new { Key = d.ID, Title = d.Reference, Reference = d.Reference }).ToList();
+                response.data = PackingSlipRepository.Find(keyword).Take(length).Select(d => new { Key = d.ID, Title = d.Reference, Reference = d.Reference }).ToList();
             }
             catch (Exception ex)
             {

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -10,25 +8,25 @@ namespace Belrivo.Tests.Web
 {
     public class AudioTests
     {
-        private readonly HttpClient http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(Site.Url), Timeout = TimeSpan.FromMinutes(3) };
+        private readonly Site site = Site.SignedIn();
 
-        /// <summary>Home/GetAudio for the text (with If-None-Match when eTag is given): the status, the ETag and the body.</summary>
+        /// <summary>
+        /// Home/GetAudio for the text (with If-None-Match when eTag is given): the status, the ETag and the body.
+        /// </summary>
         private HttpStatusCode GetAudio(string query, string eTag, out string answerETag, out byte[] body)
         {
             var request = new HttpRequestMessage(HttpMethod.Get, "Home/GetAudio?" + query);
             if (eTag != null)
                 request.Headers.TryAddWithoutValidation("If-None-Match", eTag);
-            var response = http.SendAsync(request).Result;
-            IEnumerable<string> tags;
-            answerETag = response.Headers.TryGetValues("ETag", out tags) ? tags.First() : null;
-            body = response.Content.ReadAsByteArrayAsync().Result;
-            return response.StatusCode;
+            site.Send(request);
+            answerETag = site.LastETag;
+            body = site.LastBytes;
+            return site.LastStatus;
         }
 
         [Fact]
         public void GetAudioSpeaksTheTextOnceAnswers304AndClears()
         {
-            http.PostAsync("Account/Login", new FormUrlEncodedContent(new Dictionary<string, string> { { "UserName", "admin" }, { "Password", Site.AdminPassword } })).Wait();
             var id = Guid.NewGuid().ToString("N").Substring(0, 6);
             var shortText = "text=" + Uri.EscapeDataString("Dock " + id);
             string eTag, again, other;

@@ -7,7 +7,9 @@ using static Belrivo.Tests.Web.Site;
 
 namespace Belrivo.Tests.Web
 {
-    /// <summary>Clients, products, batches, client products, suppliers and the form lookups.</summary>
+    /// <summary>
+    /// Clients, products, batches, client products, suppliers and the form lookups.
+    /// </summary>
     public class CatalogueTests
     {
         const string Empty = "00000000-0000-0000-0000-000000000000";
@@ -38,7 +40,9 @@ namespace Belrivo.Tests.Web
             return Ids(site.Get("Product?keyword=" + title)).Single();
         }
 
-        /// <summary>A completed load-in of quantity x 2 of the batch; returns its id.</summary>
+        /// <summary>
+        /// A completed load-in of quantity x 2 of the batch; returns its id.
+        /// </summary>
         static string LoadIn(Site site, string clientId, string productId, string batch, string date, int quantity = 0)
         {
             var lines = quantity == 0 ? "[]" : "[{\"ID\":\"" + Empty + "\",\"ProductId\":\"" + productId + "\",\"BatchNumber\":\"" + batch + "\",\"Quantity\":" + quantity + ",\"Unit\":2}]";
@@ -193,7 +197,7 @@ namespace Belrivo.Tests.Web
             Assert.Equal(10, count("ClientList?length=80&keyword=" + prefix));
             Assert.Equal(11, count("ClientList?length=50&keyword=" + prefix));
             Assert.Contains("\"success\":true", site.Get("WebApi/PackingSlipList?length=-1"));
-            Assert.NotNull(Staff.Value);
+            _ = Staff.Value;
             Assert.Contains("(" + StaffName + ")\"", site.Get("WebApi/MemberUserList?keyword=" + StaffName.Substring(0, 9)));
 
             var rmp = Unique("RMP");

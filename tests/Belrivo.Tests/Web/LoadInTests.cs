@@ -33,7 +33,9 @@ namespace Belrivo.Tests.Web
             return "{\"ID\":\"" + Guid.NewGuid() + "\",\"ProductId\":\"" + productId + "\",\"BatchNumber\":\"" + batch + "\",\"Quantity\":" + quantity + ",\"Unit\":" + unit + "}";
         }
 
-        /// <summary>Posts Edit; the answer is the page it ends on (Details when saved).</summary>
+        /// <summary>
+        /// Posts Edit; the answer is the page it ends on (Details when saved).
+        /// </summary>
         private static string Save(Site site, string id, string code, string clientId, string rmp, string lines)
         {
             return site.Post("LoadIn/Edit", "ID", id ?? Guid.Empty.ToString(), "Code", code, "ClientId", clientId, "Date", "2025-03-04 15:00",

@@ -14,7 +14,9 @@ namespace Belrivo.Tests.Web
 
 
 
-        /// <summary>A client and its completed load-in of batch A (4 x 5) and batch B (7 x 1).</summary>
+        /// <summary>
+        /// A client and its completed load-in of batch A (4 x 5) and batch B (7 x 1).
+        /// </summary>
         private class Stock
         {
             public string Client, LoadIn, Code, A, B;
@@ -203,10 +205,12 @@ namespace Belrivo.Tests.Web
             Assert.Contains("<td>B" + stock.Code + "</td>", site.Get("PackingSlip/Details/" + slip + "?template=ProductList"));
             Assert.Contains("<td>B" + stock.Code + "</td>", site.Get("PackingSlip/Block/" + slip + "?template=ProductList"));
 
-            Assert.Contains("Saved.", site.Post("Manage/Template/PackingSlip", "Header", "<p>{{Reference}}</p>", "Body", "<h1>Slip</h1>{{ProductList}}",
-                "Footer", "<p>{{PageNumber}}/{{PageCount}}</p>", "CommonBlock1", "<p>Keep cool</p>", "CommonBlock2", ""));
+            // The new site's own template prints the slip; none is saved before.
             site.Get("PackingSlip/Details/" + slip + "?template=print");
             Assert.Matches(@"/MediaBox\s*\[\s*0\s+0\s+842\s+595\s*\]", Pdf(site, 1));
+            Assert.Contains("Saved.", site.Post("Manage/Template/PackingSlip", "Header", "<p>{{Reference}}</p>", "Body", "<h1>Slip</h1>{{ProductList}}",
+                "Footer", "<p>{{PageNumber}}/{{PageCount}}</p>", "CommonBlock1", "<p>Keep cool</p>", "CommonBlock2", ""));
+            Assert.Contains("<h1>Slip</h1>{{ProductList}}", System.Net.WebUtility.HtmlDecode(site.Get("Manage/Template/PackingSlip")));
 
             Assert.Contains("Permission denied.", Clerk(site).Post("PackingSlip/Delete", "id", slip));
             Assert.Contains("\"success\":true", site.Post("PackingSlip/Delete", "id", slip));

@@ -199,9 +199,13 @@ namespace Belrivo.Tests.Web
             var from = NewClient(site, Unique("c"));
             var to = NewClient(site, Unique("c"));
             var loadIn = LoadIn(site, from, product);
-            Record(site, code, from, to, loadIn, 2);
+            var id = Record(site, code, from, to, loadIn, 2);
 
+            // The receiving side links to the transfer itself, its sending record.
+            var link = "/LocalTransfer/Details/" + id + "\">" + code + "</a>";
+            Assert.Contains(link, site.Get("Transfer?clientId=" + to));
             var page = site.Get("TransferItem?clientId=" + to);
+            Assert.Contains(link, page);
             Assert.Matches(">" + code + @"</a></td>\s*<td>[^<]*</td><td>In</td>\s*<td>" + product + @"</td><td>B-" + product + @"</td>\s*<td>2</td><td>6</td><td>12</td>", page);
             page = site.Get("ClientProduct/ListBlock?template=Stock&clientId=" + to);
             Assert.Matches("<td>" + product + @"</td><td>12</td>", page);

@@ -94,9 +94,9 @@ namespace Belrivo.Tests.Web
             var page = site.Get("Manage/ClientAccount?clientId=" + clientId);
             Assert.Contains("Client " + u, page);
             Assert.Contains("<td>Clients</td>", page);
-            Assert.True(page.IndexOf(">" + u + "a<") < page.IndexOf(">" + u + "b<"));
+            Assert.InRange(page.IndexOf(">" + u + "a<"), 0, page.IndexOf(">" + u + "b<") - 1);
             page = site.Get("Manage/ClientAccount?partial=true&orderBy=name_desc&keyword=" + u);
-            Assert.True(page.IndexOf(">" + u + "a<") > page.IndexOf(">" + u + "b<"));
+            Assert.InRange(page.IndexOf(">" + u + "b<"), 0, page.IndexOf(">" + u + "a<") - 1);
             Assert.DoesNotContain(">" + u + "a<", site.Get("Manage/ClientAccount?keyword=" + u + "&clientId=" + Guid.NewGuid()));
 
             var hash = PasswordHash(ids[0]);
@@ -145,9 +145,9 @@ namespace Belrivo.Tests.Web
             Assert.Contains("\"success\":true", site.Post("Manage/DatabaseBackup/Backup?partial=true", true, "Note", u + "b"));
 
             var page = site.Get("Manage/DatabaseBackup?orderBy=note_asc");
-            Assert.True(page.IndexOf(u + "a") < page.IndexOf(u + "b"));
+            Assert.InRange(page.IndexOf(u + "a"), 0, page.IndexOf(u + "b") - 1);
             page = site.Get("Manage/DatabaseBackup?orderBy=note_desc&partial=true");
-            Assert.True(page.IndexOf(u + "a") > page.IndexOf(u + "b"));
+            Assert.InRange(page.IndexOf(u + "b"), 0, page.IndexOf(u + "a") - 1);
 
             site.Post("Manage/Template/Edit?type=" + type, "Type", type, "Content", "after");
             Assert.Contains("Database has Restored.", site.Post("Manage/DatabaseBackup/Restore", true, "id", BackupId(site, u + "a")));

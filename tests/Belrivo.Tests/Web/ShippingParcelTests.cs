@@ -15,7 +15,9 @@ namespace Belrivo.Tests.Web
         private readonly Site site = Site.SignedIn();
         private readonly string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        /// <summary>Adds a parcel and returns its id, read from the details page the edit returns to.</summary>
+        /// <summary>
+        /// Adds a parcel and returns its id, read from the details page the edit returns to.
+        /// </summary>
         private string Add(string barcode, string comment = "", string shipped = "")
         {
             site.Post("ShippingParcels/Edit?returnUrl=" + Uri.EscapeDataString("/ShippingParcels/Details/{id}?view=Default"),
@@ -57,9 +59,9 @@ namespace Belrivo.Tests.Web
             Assert.DoesNotContain(tag + "-", site.Get("ShippingParcels/Index?partial=true&IsDeleted=true&keyword=" + tag));
 
             list = site.Get("ShippingParcels/Index?partial=true&orderBy=barcode_asc&keyword=" + tag);
-            Assert.True(list.IndexOf(tag + "-A") < list.IndexOf(tag + "-B"));
+            Assert.InRange(list.IndexOf(tag + "-A"), 0, list.IndexOf(tag + "-B") - 1);
             list = site.Get("ShippingParcels/Index?partial=true&orderBy=barcode_desc&keyword=" + tag);
-            Assert.True(list.IndexOf(tag + "-B") < list.IndexOf(tag + "-A"));
+            Assert.InRange(list.IndexOf(tag + "-B"), 0, list.IndexOf(tag + "-A") - 1);
 
             list = site.Get("ShippingParcels/Index?view=Default&keyword=" + tag);
             Assert.Contains("<td>sent " + tag + "</td>", list);

@@ -25,16 +25,22 @@ namespace Belrivo.Tests.Web
             http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(Url), Timeout = TimeSpan.FromMinutes(3) };
         }
 
-        /// <summary>The path and query of the page the last request ended on.</summary>
+        /// <summary>
+        /// The path and query of the page the last request ended on.
+        /// </summary>
         public string Location { get; private set; }
 
-        /// <summary>A name no other test uses.</summary>
+        /// <summary>
+        /// A name no other test uses.
+        /// </summary>
         public static string Unique(string prefix)
         {
             return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
-        /// <summary>The first group of the pattern's match in the text; fails the test when none.</summary>
+        /// <summary>
+        /// The first group of the pattern's match in the text; fails the test when none.
+        /// </summary>
         public static string Match(string text, string pattern)
         {
             var match = Regex.Match(text, pattern);
@@ -54,7 +60,9 @@ namespace Belrivo.Tests.Web
             return Send(new HttpRequestMessage(HttpMethod.Get, path), ajax);
         }
 
-        /// <summary>Posts the form fields given as name, value, name, value, ...</summary>
+        /// <summary>
+        /// Posts the form fields given as name, value, name, value, ...
+        /// </summary>
         public string Post(string path, params string[] fields)
         {
             return Post(path, false, fields);
@@ -74,6 +82,8 @@ namespace Belrivo.Tests.Web
             Location = response.RequestMessage.RequestUri.PathAndQuery;
             LastStatus = response.StatusCode;
             LastContentType = response.Content.Headers.ContentType == null ? null : response.Content.Headers.ContentType.MediaType;
+            IEnumerable<string> tags;
+            LastETag = response.Headers.TryGetValues("ETag", out tags) ? tags.First() : null;
             LastBytes = response.Content.ReadAsByteArrayAsync().Result;
             return System.Text.Encoding.UTF8.GetString(LastBytes);
         }
@@ -83,5 +93,7 @@ namespace Belrivo.Tests.Web
         public string LastContentType { get; private set; }
 
         public byte[] LastBytes { get; private set; }
+
+        public string LastETag { get; private set; }
     }
 }

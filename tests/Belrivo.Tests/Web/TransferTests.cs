@@ -54,13 +54,17 @@ namespace Belrivo.Tests.Web
                 return id;
             }
 
-            /// <summary>The codes of the scenario's transfers in the order the page shows them.</summary>
+            /// <summary>
+            /// The codes of the scenario's transfers in the order the page shows them.
+            /// </summary>
             public string Codes(string page)
             {
                 return string.Concat(Regex.Matches(page, ">([ABCD])" + U + "[< ]").Cast<Match>().Select(m => m.Groups[1].Value));
             }
 
-            /// <summary>The row of the transfer's code, from the code to the end of the row.</summary>
+            /// <summary>
+            /// The row of the transfer's code, from the code to the end of the row.
+            /// </summary>
             public string Row(string page, string code)
             {
                 var start = page.IndexOf(">" + code + U);
@@ -127,7 +131,9 @@ namespace Belrivo.Tests.Web
             Assert.Contains("Not found this client.", s.Site.Get("Client/SendEmailToClient/" + Guid.NewGuid(), true));
         }
 
-        /// <summary>The .eml files in the site's pickup folder (App_Data/Mail) sent to the address.</summary>
+        /// <summary>
+        /// The .eml files in the site's pickup folder (App_Data/Mail) sent to the address.
+        /// </summary>
         private static string[] Mail(string address)
         {
             var site = Environment.GetEnvironmentVariable("BELRIVO_SITE") ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../006_BelrivoWeb");

@@ -7,13 +7,17 @@ namespace Obtanix.Configuration
     /// </summary>
     public static class ConfigHelper
     {
-        /// <summary>The appSettings value under the key, or null when it is missing.</summary>
+        /// <summary>
+        /// The appSettings value under the key, or null when it is missing.
+        /// </summary>
         public static string GetAppSettingValue(string key)
         {
             return ConfigurationManager.AppSettings[key];
         }
 
-        /// <summary>The connection string of that name, or null when it is missing.</summary>
+        /// <summary>
+        /// The connection string of that name, or null when it is missing.
+        /// </summary>
         public static string GetConnectionString(string name)
         {
             var setting = ConfigurationManager.ConnectionStrings[name];

@@ -5,7 +5,9 @@ namespace Obtanix.Security
 {
     public static class Cryptography
     {
-        /// <summary>The MD5 hash of the text's UTF-8 bytes, as 32 lower-case hex digits.</summary>
+        /// <summary>
+        /// The MD5 hash of the text's UTF-8 bytes, as 32 lower-case hex digits.
+        /// </summary>
         public static string MD5(string text)
         {
             using (var md5 = System.Security.Cryptography.MD5.Create())

@@ -23,7 +23,9 @@ namespace Obtanix.User
 
         public string UserName { get { return user.UserName; } }
 
-        /// <summary>The membership key as a Guid (a provider may hand it over as its string).</summary>
+        /// <summary>
+        /// The membership key as a Guid (a provider may hand it over as its string).
+        /// </summary>
         public object ProviderUserKey
         {
             get { return user.ProviderUserKey is Guid ? user.ProviderUserKey : new Guid(user.ProviderUserKey.ToString()); }
@@ -56,7 +58,9 @@ namespace Obtanix.User
             return name.Length == 0 ? UserName : name;
         }
 
-        /// <summary>Stores the email, the names and the approval.</summary>
+        /// <summary>
+        /// Stores the email, the names and the approval.
+        /// </summary>
         public void Save()
         {
             user.Comment = FirstName + "\t" + LastName;
@@ -73,7 +77,9 @@ namespace Obtanix.User
             return user.UnlockUser();
         }
 
-        /// <summary>Signs the user in, or throws when the user name or password is wrong.</summary>
+        /// <summary>
+        /// Signs the user in, or throws when the user name or password is wrong.
+        /// </summary>
         public static void Login(string userName, string password, bool remember)
         {
             if (!Membership.ValidateUser(userName, password))

@@ -60,7 +60,9 @@ namespace Obtanix.Web.Mvc
 		/// </summary>
 		public static implicit operator DataList<Object>(DataList<T> value)
 		{
-			return (DataList<Object>)value;
+			// The same page: its items, total, current page and a copy of its route values (page
+			// size, keyword, order).
+			return new DataList<Object> { Total = value.Total, CurrentPage = value.CurrentPage, CurrentPageKey = value.CurrentPageKey, PageSizeKey = value.PageSizeKey, Flag = value.Flag, RouteValueData = new RouteValueDictionary(value.RouteValueData), Items = value.Items.Cast<Object>() };
 		}
 	}
 }

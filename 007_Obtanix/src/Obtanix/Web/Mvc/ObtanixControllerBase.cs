@@ -15,12 +15,16 @@ namespace Obtanix.Web.Mvc
     /// </summary>
     public abstract class ObtanixControllerBase : Controller
     {
-        /// <summary>The list arguments that every list page keeps (those ExtDataList reads).</summary>
+        /// <summary>
+        /// The list arguments that every list page keeps (those ExtDataList reads).
+        /// </summary>
         public static IEnumerable<string> listKeys = new[] { "keyword", "orderBy", "pageNumber", "pageSize" };
 
         private MemberUser currUser;
 
-        /// <summary>Whether the page asks for its content alone (obtanix.updatePartial adds partial=true).</summary>
+        /// <summary>
+        /// Whether the page asks for its content alone (obtanix.updatePartial adds partial=true).
+        /// </summary>
         public bool IsRequestPartial
         {
             get { return string.Equals(Request["partial"], "true", StringComparison.OrdinalIgnoreCase); }
@@ -31,7 +35,9 @@ namespace Obtanix.Web.Mvc
             get { return Request.IsAjaxRequest(); }
         }
 
-        /// <summary>The signed-in staff user, or null.</summary>
+        /// <summary>
+        /// The signed-in staff user, or null.
+        /// </summary>
         public MemberUser CurrUser
         {
             get
@@ -42,7 +48,9 @@ namespace Obtanix.Web.Mvc
             }
         }
 
-        /// <summary>Keeps the request's values of the keys in the session, under preKey.</summary>
+        /// <summary>
+        /// Keeps the request's values of the keys in the session, under preKey.
+        /// </summary>
         protected void CacheArgs(string preKey, string[] keys)
         {
             var args = new RouteValueDictionary();
@@ -55,7 +63,9 @@ namespace Obtanix.Web.Mvc
             Session[preKey] = args;
         }
 
-        /// <summary>The values that CacheArgs kept for the keys under preKey.</summary>
+        /// <summary>
+        /// The values that CacheArgs kept for the keys under preKey.
+        /// </summary>
         protected RouteValueDictionary GetCacheArgs(string preKey, string[] keys)
         {
             var cached = Session[preKey] as RouteValueDictionary ?? new RouteValueDictionary();
@@ -65,7 +75,9 @@ namespace Obtanix.Web.Mvc
             return args;
         }
 
-        /// <summary>Leaves the distinct ids other than Guid.Empty; false when none is left.</summary>
+        /// <summary>
+        /// Leaves the distinct ids other than Guid.Empty; false when none is left.
+        /// </summary>
         protected bool IsValidValue(ref Guid[] ids)
         {
             ids = (ids ?? new Guid[0]).Where(d => d != Guid.Empty).Distinct().ToArray();
@@ -84,7 +96,9 @@ namespace Obtanix.Web.Mvc
             RenderPartial((folder ?? "Blocks") + "/" + template, viewData, Response.Output);
         }
 
-        /// <summary>The output of the partial view at that path, as a string.</summary>
+        /// <summary>
+        /// The output of the partial view at that path, as a string.
+        /// </summary>
         public string PartialInternal(string path, object model = null)
         {
             using (var writer = new StringWriter())
@@ -94,7 +108,9 @@ namespace Obtanix.Web.Mvc
             }
         }
 
-        /// <summary>The output of another action, run as a child request, as a string.</summary>
+        /// <summary>
+        /// The output of another action, run as a child request, as a string.
+        /// </summary>
         public string ActionInternal(string action, string controller, RouteValueDictionary routeValues)
         {
             using (var writer = new StringWriter())

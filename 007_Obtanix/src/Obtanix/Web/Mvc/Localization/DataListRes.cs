@@ -7,10 +7,14 @@ namespace Obtanix.Web.Mvc.Localization
     {
         public static string NoData { get { return "No data."; } }
 
-        /// <summary>{0}: the current page, {1}: the number of pages.</summary>
+        /// <summary>
+        /// {0}: the current page, {1}: the number of pages.
+        /// </summary>
         public static string PageToString { get { return "Page {0} of {1}"; } }
 
-        /// <summary>{0}: the first item shown, {1}: the last item shown.</summary>
+        /// <summary>
+        /// {0}: the first item shown, {1}: the last item shown.
+        /// </summary>
         public static string ItemToString { get { return "Items {0} to {1}"; } }
 
         public static string FirstPage { get { return "First"; } }
