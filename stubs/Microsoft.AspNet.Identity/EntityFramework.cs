@@ -114,24 +114,14 @@ namespace Microsoft.AspNet.Identity.EntityFramework
         }
 
         /// <summary>
-        /// A user read earlier through this context takes the values of another instance with
-        /// its Id, except a hash and stamp that instance lacks (a posted form carries none); an
-        /// untracked user is attached as modified.
+        /// An untracked user is attached as modified; EF6 refuses it when another instance with
+        /// its Id is tracked already.
         /// </summary>
         internal void Update(TUser user)
         {
             var entry = Context.Entry(user);
             if (entry.State == EntityState.Detached)
-            {
-                var tracked = Users.Local.FirstOrDefault(d => d.Id == user.Id);
-                if (tracked != null)
-                {
-                    user.PasswordHash = user.PasswordHash ?? tracked.PasswordHash;
-                    user.SecurityStamp = user.SecurityStamp ?? tracked.SecurityStamp;
-                    Context.Entry(tracked).CurrentValues.SetValues(user);
-                }
-                else entry.State = EntityState.Modified;
-            }
+                entry.State = EntityState.Modified;
             Context.SaveChanges();
         }
     }

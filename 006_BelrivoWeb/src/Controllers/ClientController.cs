@@ -98,17 +98,19 @@ namespace Belrivo.Web.Controllers
 
             try
             {
-                MailMessage mailMsg = new MailMessage(new MailAddress(ConfigHelper.GetAppSettingValue("SystemEmail"), ConfigHelper.GetAppSettingValue("SystemEmailSender")), new MailAddress(model.Email, model.Name));
-                mailMsg.Subject = subject ?? "Inventory Count";
-                // 邮件正文为html格式, 正文从视图读取
-                mailMsg.IsBodyHtml = true;
-                mailMsg.Body = this.ActionInternal("Index", "Transfer", new RouteValueDictionary { { "template", "EmailInventoryCount" }, { "isDraft", false }, { "clientId", model.ID } });
+                using (MailMessage mailMsg = new MailMessage(new MailAddress(ConfigHelper.GetAppSettingValue("SystemEmail"), ConfigHelper.GetAppSettingValue("SystemEmailSender")), new MailAddress(model.Email, model.Name)))
+                {
+                    mailMsg.Subject = subject ?? "Inventory Count";
+                    // 邮件正文为html格式, 正文从视图读取
+                    mailMsg.IsBodyHtml = true;
+                    mailMsg.Body = this.ActionInternal("Index", "Transfer", new RouteValueDictionary { { "template", "EmailInventoryCount" }, { "isDraft", false }, { "clientId", model.ID } });
 
-                // 使用SMTP的方式来发送邮件：
-                SmtpClient client = new SmtpClient();
-
-                client.Send(mailMsg);
-
+                    // 使用SMTP的方式来发送邮件：
+                    using (SmtpClient client = new SmtpClient())
+                    {
+                        client.Send(mailMsg);
+                    }
+                }
             }
             catch (Exception e)
             {
@@ -128,6 +130,7 @@ namespace Belrivo.Web.Controllers
             return View(model);
         }
 
+        [HttpPost]
         public ActionResult Delete(Guid[] id)
         {
             JsonResponse jr = new JsonResponse();

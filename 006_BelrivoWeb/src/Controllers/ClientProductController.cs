@@ -72,6 +72,7 @@ namespace Belrivo.Web.Controllers
             return this.View(model);
         }
 
+        [HttpPost]
         public ActionResult Delete(Guid[] id)
         {
             var rs = new JsonResponse();

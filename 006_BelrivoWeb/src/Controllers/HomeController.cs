@@ -82,8 +82,9 @@ namespace Belrivo.Web.Controllers
                         {
                             using (var client = new WebClient())
                             {
-                                client.DownloadFile((Obtanix.Configuration.ConfigHelper.GetAppSettingValue("SpeechServiceUrl") ?? "http://www.ispeech.org/") + "p/generic/getaudio?action=convert&speed=0&voice=" + this.Url.Encode(voice) + "&text=" + this.Url.Encode(text), filePath);
+                                client.DownloadFile((Obtanix.Configuration.ConfigHelper.GetAppSettingValue("SpeechServiceUrl") ?? "http://www.ispeech.org/") + "p/generic/getaudio?action=convert&speed=0&voice=" + this.Url.Encode(voice) + "&text=" + this.Url.Encode(text), filePath + ".part");
                             }
+                            System.IO.File.Move(filePath + ".part", filePath);
                         }
                         finally
                         {

@@ -89,7 +89,7 @@ namespace Belrivo.Web.Controllers
             if (isDraft.HasValue && transfer.IsDraft != isDraft)
             {
                 transfer.IsDraft = isDraft.Value;
-                transfer.Logs += string.Format("<br />{0} <b>{1}</b> {2} the Load-In record {3}", DateTime.Now, CurrUser.GetFullName("{FIRST} {LAST}") + "(" + CurrUser.UserName + ")", transfer.IsDraft ? "uncompleted" : "completed", transfer.Code);
+                transfer.Logs += string.Format("<br />{0} <b>{1}</b> {2} the Load-In record {3}", DateTime.Now, HttpUtility.HtmlEncode(CurrUser.GetFullName("{FIRST} {LAST}") + "(" + CurrUser.UserName + ")"), transfer.IsDraft ? "uncompleted" : "completed", HttpUtility.HtmlEncode(transfer.Code));
                 ClientTransferRepository.Save();
             }
 
@@ -179,12 +179,12 @@ namespace Belrivo.Web.Controllers
                         var transfer = ClientTransferRepository.Get(model.ID, null, false);
                         if (transfer == null)
                         {
-                            transfer = new ClientTransfer { IsLoadOut = false, IsDraft = true, Operator = CurrUser.GetFullName("{FIRST} {LAST}"), Logs = string.Format("{0} <b>{1}</b> created the Load-In record {2}", DateTime.Now, CurrUser.GetFullName("{FIRST} {LAST}") + "(" + CurrUser.UserName + ")", model.Code), };
+                            transfer = new ClientTransfer { IsLoadOut = false, IsDraft = true, Operator = CurrUser.GetFullName("{FIRST} {LAST}"), Logs = string.Format("{0} <b>{1}</b> created the Load-In record {2}", DateTime.Now, HttpUtility.HtmlEncode(CurrUser.GetFullName("{FIRST} {LAST}") + "(" + CurrUser.UserName + ")"), HttpUtility.HtmlEncode(model.Code)), };
                             ClientTransferRepository.Add(transfer);
                         }
                         else
                         {
-                            transfer.Logs += string.Format("<br />{0} <b>{1}</b> edited the content of {2}", DateTime.Now, CurrUser.GetFullName("{FIRST} {LAST}") + "(" + CurrUser.UserName + ")", model.Code);
+                            transfer.Logs += string.Format("<br />{0} <b>{1}</b> edited the content of {2}", DateTime.Now, HttpUtility.HtmlEncode(CurrUser.GetFullName("{FIRST} {LAST}") + "(" + CurrUser.UserName + ")"), HttpUtility.HtmlEncode(model.Code));
                         }
                         model.Update(transfer);
                         ClientTransferRepository.Save();
@@ -353,6 +353,7 @@ namespace Belrivo.Web.Controllers
             return View(IsAjaxRequest ? "AjaxEditProduct" : null, model);
         }
 
+        [HttpPost]
         public ActionResult Delete(Guid[] id)
         {
             var response = new JsonResponse();

@@ -75,7 +75,7 @@ namespace Belrivo.Web.Controllers
                             if (d.MainTransferItem.RemainingStock < 0)
                                 throw new Exception("Unable to compele! \"" + d.ProductBatch.Product.Title + "\" insufficient inventory.");
                         }
-                        model.Logs += string.Format("<br />{0} <b>{1}</b> {2} the Load-Out record {3}", DateTime.Now, modifier + "(" + CurrUser.UserName + ")", model.IsDraft ? "uncompleted" : "completed", model.Code);
+                        model.Logs += string.Format("<br />{0} <b>{1}</b> {2} the Load-Out record {3}", DateTime.Now, HttpUtility.HtmlEncode(modifier + "(" + CurrUser.UserName + ")"), model.IsDraft ? "uncompleted" : "completed", HttpUtility.HtmlEncode(model.Code));
                         ClientTransferRepository.Save();
                         t.Complete();
                     }
@@ -145,11 +145,11 @@ namespace Belrivo.Web.Controllers
                             transfer.IsLoadOut = true;
                             transfer.IsDraft = true;
                             transfer.Operator = CurrUser.GetFullName();
-                            transfer.Logs = string.Format("{0} <b>{1}</b> created the Load-Out record {2}", DateTime.Now, CurrUser.GetFullName() + "(" + CurrUser.UserName + ")", model.Code);
+                            transfer.Logs = string.Format("{0} <b>{1}</b> created the Load-Out record {2}", DateTime.Now, HttpUtility.HtmlEncode(CurrUser.GetFullName() + "(" + CurrUser.UserName + ")"), HttpUtility.HtmlEncode(model.Code));
                             ClientTransferRepository.Add(transfer);
                         }
                         else
-                            transfer.Logs += string.Format("<br/>{0} <b>{1}</b> edited the content of {2}", DateTime.Now, CurrUser.GetFullName() + "(" + CurrUser.UserName + ")", model.Code);
+                            transfer.Logs += string.Format("<br/>{0} <b>{1}</b> edited the content of {2}", DateTime.Now, HttpUtility.HtmlEncode(CurrUser.GetFullName() + "(" + CurrUser.UserName + ")"), HttpUtility.HtmlEncode(model.Code));
                         model.Update(transfer, DB);
                         ClientTransferRepository.Save();
                         if (SupplierRepository.Get(model.ToRMP) == null)
@@ -391,6 +391,7 @@ namespace Belrivo.Web.Controllers
             response.success = string.IsNullOrEmpty(response.message);
             return Json(response, JsonRequestBehavior.AllowGet);
         }
+        [HttpPost]
         public ActionResult Delete(Guid[] id)
         {
             var response = new JsonResponse();

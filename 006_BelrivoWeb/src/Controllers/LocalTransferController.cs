@@ -420,6 +420,7 @@ namespace Belrivo.Web.Controllers
             return View(IsAjaxRequest ? MVC_LocalTransfer.Views.AjaxEditProduct : null, model);
         }
 
+        [HttpPost]
         public ActionResult Delete(Guid[] id)
         {
             JsonResponse response = new JsonResponse();

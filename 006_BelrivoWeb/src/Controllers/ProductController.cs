@@ -98,6 +98,7 @@ namespace Belrivo.Web.Controllers
             return View(model);
         }
 
+        [HttpPost]
         public ActionResult Delete(Guid[] id)
         {
             var response = new JsonResponse();

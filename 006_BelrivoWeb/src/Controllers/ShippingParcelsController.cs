@@ -185,6 +185,7 @@ namespace Belrivo.Web.Controllers
             return null;
         }
         
+        [HttpPost]
         public ActionResult Delete(Guid[] id, bool physical = false)
         {
             var result = new JsonResponse();
@@ -220,6 +221,7 @@ namespace Belrivo.Web.Controllers
             return Json(result, JsonRequestBehavior.AllowGet);
         }
 
+        [HttpPost]
         public ActionResult Restore(Guid[] id)
         {
             var result = new JsonResponse();

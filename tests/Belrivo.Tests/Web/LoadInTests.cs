@@ -186,6 +186,10 @@ namespace Belrivo.Tests.Web
             var clerk = Unique("k");
             site.Post("Manage/MemberUser/Edit", "IsCreate", "true", "UserName", clerk, "Password", "pass-" + clerk, "Email", clerk + "@example.org");
             Assert.Contains("Permission denied.", Site.SignedIn(clerk, "pass-" + clerk).Post("LoadIn/Delete", "id", freeId));
+            site.Get("LoadIn/Delete?id=" + freeId);
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, site.LastStatus);
+            var marked = Record(site, "<i>" + free + "</i>", client, product);
+            Assert.Contains("created the Load-In record &lt;i&gt;" + free, site.Get("LoadIn/Details/" + marked));
 
             Assert.Contains("Can't delete \"" + used + "\"", Regex.Unescape(site.Post("LoadIn/Delete", "id", usedId, "id", freeId)));
             Assert.Contains("\"success\":true", site.Post("LoadIn/Delete", "id", freeId));

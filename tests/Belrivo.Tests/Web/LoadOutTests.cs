@@ -104,12 +104,12 @@ namespace Belrivo.Tests.Web
             Assert.DoesNotContain(first, site.Post("LoadOut/ProductList?delItemId=" + first, "CurrentLoadOutProducts", Hidden(all)));
             Assert.DoesNotContain("<td>", site.Post("LoadOut/ProductList?clear=true", "CurrentLoadOutProducts", Hidden(all)));
 
-            var code = Unique("LO");
+            var code = Unique("LO") + "<i>";
             var rmp = Unique("R");
             var id = stock.LoadOut(site, stock.A, 2, 5, rmp, code);
             var details = site.Get("LoadOut/Details/" + id);
             Assert.Contains(">" + stock.Code + "</a>", details);
-            Assert.Contains("created the Load-Out record " + code, details);
+            Assert.Contains("created the Load-Out record " + code.Replace("<i>", "&lt;i&gt;"), details);
             Assert.Contains("\"Rmp\":\"" + rmp + "\"", site.Get("WebApi/SupplierList?searchSMP=" + rmp));
 
             site.Get("LoadOut/Details/" + id + "?isDraft=false");

@@ -181,6 +181,8 @@ namespace Belrivo.Tests.Web
             var clerk = Unique("k");
             site.Post("Manage/MemberUser/Edit", "IsCreate", "true", "UserName", clerk, "Password", "pass-" + clerk, "Email", clerk + "@example.org");
             Assert.Contains("Permission denied.", Site.SignedIn(clerk, "pass-" + clerk).Post("LocalTransfer/Delete", "id", id));
+            site.Get("LocalTransfer/Delete?id=" + onwardId);
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, site.LastStatus);
 
             Assert.Contains("Can't delete \"" + code + "\", because they have been used in.", Regex.Unescape(site.Post("LocalTransfer/Delete", "id", id)));
             Assert.Contains("\"success\":true", site.Post("LocalTransfer/Delete", "id", onwardId));

@@ -150,6 +150,11 @@ namespace Belrivo.Tests.Web
             Assert.InRange(page.IndexOf(u + "b"), 0, page.IndexOf(u + "a") - 1);
 
             site.Post("Manage/Template/Edit?type=" + type, "Type", type, "Content", "after");
+            var clerk = Unique("k");
+            site.Post("Manage/MemberUser/Edit", "IsCreate", "true", "UserName", clerk, "Password", "pass-" + clerk, "Email", clerk + "@example.org");
+            Assert.DoesNotContain("Database has Restored.", Site.SignedIn(clerk, "pass-" + clerk).Post("Manage/DatabaseBackup/Restore", true, "id", BackupId(site, u + "a")));
+            site.Get("Manage/DatabaseBackup/Restore?id=" + BackupId(site, u + "a"));
+            Assert.Equal(System.Net.HttpStatusCode.NotFound, site.LastStatus);
             Assert.Contains("Database has Restored.", site.Post("Manage/DatabaseBackup/Restore", true, "id", BackupId(site, u + "a")));
             Assert.Contains("before</textarea>", site.Get("Manage/Template/Edit?type=" + type));
             Assert.Contains("Not found backup file.", site.Post("Manage/DatabaseBackup/Restore", true, "id", "1999-01-01 00-00-00"));

@@ -37,6 +37,15 @@ namespace Belrivo.Web.Areas.Manage.Controllers
       return RedirectToAction("Index", GetCacheArgs(_preKey, _listKeys));
     }
 
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing)
+      {
+        ClientAccountDb.Dispose();
+      }
+      base.Dispose(disposing);
+    }
+
     public ActionResult Edit(string id)
     {
       var item = string.IsNullOrEmpty(id) ? null : new UserManager<ClientAccount>(new UserStore<ClientAccount>(ClientAccountDb))
@@ -61,7 +70,12 @@ namespace Belrivo.Web.Areas.Manage.Controllers
       {
         try
         {
-          var result = item == null ? userMgr.Create(model) : userMgr.Update(model);
+          if (item != null)
+          {
+            item.UserName = model.UserName;
+            item.ClientId = model.ClientId;
+          }
+          var result = item == null ? userMgr.Create(model) : userMgr.Update(item);
           if (!result.Succeeded)
           {
             throw new Exception(result.Errors.FirstOrDefault());
@@ -112,6 +126,7 @@ namespace Belrivo.Web.Areas.Manage.Controllers
       return View(model);
     }
 
+    [HttpPost]
     public ActionResult Delete(Guid[] id)
     {
       var message = new JsonResponse();

@@ -17,6 +17,7 @@ using Obtanix.Localization;
 
 namespace Belrivo.Web.Areas.Manage.Controllers
 {
+  [Authorize(Roles = "Administrator")]
   public class DatabaseBackupController : BelrivoControllerBase
   {
     private const string _preKey = "DatabaseBackup_";
@@ -80,6 +81,7 @@ namespace Belrivo.Web.Areas.Manage.Controllers
       return View(model);
     }
 
+    [HttpPost]
     public ActionResult Delete(string[] id)
     {
       var message = new JsonResponse();
@@ -110,6 +112,7 @@ namespace Belrivo.Web.Areas.Manage.Controllers
       return Json(message, JsonRequestBehavior.AllowGet);
     }
 
+    [HttpPost]
     public ActionResult Restore(string id)
     {
       var result = new JsonResponse();

@@ -71,6 +71,7 @@ namespace Belrivo.Web.Areas.Manage.Controllers
       return View(model);
     }
 
+    [HttpPost]
     public ActionResult Delete(Guid[] id)
     {
       var message = new JsonResponse();

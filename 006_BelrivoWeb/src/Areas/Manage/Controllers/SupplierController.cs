@@ -72,6 +72,7 @@ namespace Belrivo.Web.Areas.Manage.Controllers
 			return View(model);
 		}
 
+		[HttpPost]
 		public ActionResult Delete(Guid[] id)
 		{
 			var msg = new JsonResponse();
