@@ -32,16 +32,15 @@ namespace Belrivo.DAL
             var datas = GetAll();
             if (!string.IsNullOrEmpty(keyword))
                 datas = datas.Where(d => d.Title.Contains(keyword));
-            // Any non-null hasRemaining, false included, keeps only products with remaining stock
-            // above zero.
+            // hasRemaining true keeps products with remaining stock above zero, false the others.
             if (hasRemaining != null)
             {
                 // Stock sums only items with no related item on transfers neither loaded out nor
-                // draft; products without such items have no sum and drop out.
+                // draft; products without such items have no sum, which counts as zero.
                 if (clientId != null)
-                    datas = datas.Where(d => d.ProductBatchs.SelectMany(e=>e.ClientTransferItems).Where(e=>e.RelatedTransferItemId == null && e.ClientTransfer.IsLoadOut == false && e.ClientTransfer.IsDraft == false && e.ClientTransfer.ClientId == clientId).Sum(e=>e.RemainingStock) > 0);
+                    datas = datas.Where(d => (d.ProductBatchs.SelectMany(e=>e.ClientTransferItems).Where(e=>e.RelatedTransferItemId == null && e.ClientTransfer.IsLoadOut == false && e.ClientTransfer.IsDraft == false && e.ClientTransfer.ClientId == clientId).Sum(e=>(int?)e.RemainingStock) ?? 0) > 0 == hasRemaining.Value);
                 else
-                    datas = datas.Where(d => d.ProductBatchs.SelectMany(e => e.ClientTransferItems).Where(e => e.RelatedTransferItemId == null && e.ClientTransfer.IsLoadOut == false && e.ClientTransfer.IsDraft == false).Sum(e => e.RemainingStock) > 0);
+                    datas = datas.Where(d => (d.ProductBatchs.SelectMany(e => e.ClientTransferItems).Where(e => e.RelatedTransferItemId == null && e.ClientTransfer.IsLoadOut == false && e.ClientTransfer.IsDraft == false).Sum(e => (int?)e.RemainingStock) ?? 0) > 0 == hasRemaining.Value);
                 
             }
             else if (clientId != null)

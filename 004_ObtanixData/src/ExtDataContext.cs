@@ -150,12 +150,22 @@ GO
                 pathParam.Value = (object)path ?? DBNull.Value;
                 cmd.Parameters.Add(pathParam);
                 Connection.Open();
-                // Split is case-sensitive and matches GO anywhere in the text. Any text added to
-                // the script must therefore not contain uppercase GO except as a separator.
-                foreach (var item in sql.Split(new[] { "GO" }, StringSplitOptions.RemoveEmptyEntries))
+                try
                 {
-                    cmd.CommandText = item;
-                    cmd.ExecuteNonQuery();
+                    // Split is case-sensitive and matches GO anywhere in the text. Any text added to
+                    // the script must therefore not contain uppercase GO except as a separator.
+                    foreach (var item in sql.Split(new[] { "GO" }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        cmd.CommandText = item;
+                        cmd.ExecuteNonQuery();
+                    }
+                    // The script ended in master: back to the restored database.
+                    Connection.ChangeDatabase(dbname);
+                }
+                finally
+                {
+                    // Closed again, as the context left it, so its later queries open it anew.
+                    Connection.Close();
                 }
             }
         }

@@ -166,7 +166,7 @@ namespace Obtanix.Data
                 // parameter.
                 var parentFieldSql = string.Format(@"SELECT {0} FROM {1} WHERE [{2}]", ParentField, this.TableName, this.PrimaryKeyField) + "={0}";
                 parentID =
-                  DB.ExecuteQuery(ENTITY_PROPS.Single(p => p.Name == this.ParentField).PropertyType, parentFieldSql, id)
+                  DB.ExecuteQuery(ENTITY_PROPS.Single(p => p.Name.ToLower() == this.ParentField.ToLower()).PropertyType, parentFieldSql, id)
                   .Cast<object>().FirstOrDefault();
                 // A null parent needs IS NULL, since = NULL matches no row in SQL. The "{0}" is
                 // passed into the format as an argument, so it stays a query parameter.
@@ -220,7 +220,7 @@ namespace Obtanix.Data
             if (HasParent)
             {
                 PropertyInfo parentProp = ((PropertyInfo[])ENTITY_PROPS)
-                  .Single(p => p.Name == this.ParentField);
+                  .Single(p => p.Name.ToLower() == this.ParentField.ToLower());
                 parentID = parentProp.GetValue(ordering, null);
                 whereSql = string.Format(" WHERE [{0}]", ParentField);
                 // With a parent the placeholders are {0} = from, {1} = parent ID and {2} = to; for

@@ -37,8 +37,8 @@ namespace CsvHelper
                 FieldHeaders = parser.ReadFields();
             }
             var record = parser.EndOfData ? null : parser.ReadFields();
-            // At the end the last record stays current: CSVDataReader reads it after Read returns false.
-            CurrentRecord = record ?? CurrentRecord;
+            // At the end there is no current record.
+            CurrentRecord = record;
             return record != null;
         }
 

@@ -127,6 +127,8 @@ namespace Belrivo.Tests
                 Assert.Equal(new[] { "Cod", "Trout", "Salmon" }, products.GetAll().OrderBy(Product.GetStockExpression).Select(d => d.Title).ToArray());
                 Assert.Equal(new[] { "Salmon" }, Sorted(products.Find(clientId: s.A, hasRemaining: true), d => d.Title));
                 Assert.Equal(new[] { "Salmon", "Trout" }, Sorted(products.Find(hasRemaining: true), d => d.Title));
+                Assert.Equal(new[] { "Cod", "Trout" }, Sorted(products.Find(clientId: s.A, hasRemaining: false), d => d.Title));
+                Assert.Equal(new[] { "Cod" }, Sorted(products.Find(hasRemaining: false), d => d.Title));
                 Assert.Equal(new[] { "Cod", "Salmon" }, Sorted(products.Find(clientId: s.A), d => d.Title));
                 // Running balances in date order: A's Salmon +10 −6; every client's +10 +5 −6.
                 var o1 = items.Get(s.O1);
@@ -383,7 +385,13 @@ namespace Belrivo.Tests
                 clients.Add(new Client { Name = "After" });
                 clients.Save();
             }
-            using (var db = DbHelper.GetNewDB()) db.Restore(path);
+            using (var db = DbHelper.GetNewDB())
+            {
+                db.Restore(path);
+                // The context goes on with its own database: Restore leaves the connection closed again.
+                Assert.Equal(System.Data.ConnectionState.Closed, db.Connection.State);
+                Assert.Equal(new[] { "Before" }, Sorted(db.Client, d => d.Name));
+            }
             using (var db = DbHelper.GetNewDB()) Assert.Equal(new[] { "Before" }, Sorted(db.Client, d => d.Name));
             File.Delete(path);
         }
@@ -405,6 +413,9 @@ namespace Belrivo.Tests
                 // Rows without a parent become 1 and 2, then row 4 moves down.
                 ordering.Move(4, false);
                 Assert.Equal(new[] { 1, 3, 2, 2, 1 }, db.ExecuteQuery<int>("SELECT Ordering FROM OrderedRow ORDER BY ID").ToArray());
+                // A parent field named in another letter case than the property still moves within the parent.
+                new Ordering<OrderedRow>(db, "Ordering", "parentId").Move(2, true);
+                Assert.Equal(new[] { 1, 2, 3, 2, 1 }, db.ExecuteQuery<int>("SELECT Ordering FROM OrderedRow ORDER BY ID").ToArray());
             }
         }
     }

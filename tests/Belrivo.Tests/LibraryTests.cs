@@ -84,6 +84,11 @@ namespace Belrivo.Tests
                 Assert.Equal(new[] { "Name", "Age" }, read.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
                 Assert.Equal(new[] { new[] { "Ann", "30" }, new[] { "Bob", "" } }, Cells(read));
             }
+            // Reading asks for read access only: a workbook that another reader holds open, sharing it for reading alone, still loads.
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal(2, new ExcelDataReader(path).ToDataTable().Rows.Count);
+            }
         }
 
         [Fact]
@@ -195,7 +200,19 @@ namespace Belrivo.Tests
         private class FakeContext : HttpContextBase
         {
             private readonly FakeResponse response = new FakeResponse();
+            private readonly FakeRequest request;
+            public FakeContext(string query = "t=") { request = new FakeRequest(query); }
             public override HttpResponseBase Response { get { return response; } }
+            public override HttpRequestBase Request { get { return request; } }
+        }
+
+        [Fact]
+        public void TimeSpanBinderReadsPlainSecondsAndHoursMinutes()
+        {
+            Func<string, object> bind = query => new TimeSpanModelBinder().BindModel(new ControllerContext { HttpContext = new FakeContext(query) },
+                new ModelBindingContext { ModelName = "t", ModelMetadata = ModelMetadataProviders.Current.GetMetadataForType(null, typeof(TimeSpan?)) });
+            Assert.Equal(TimeSpan.FromSeconds(45), bind("t=45"));
+            Assert.Equal(new TimeSpan(10, 30, 0), bind("t=10:30"));
         }
 
         private static byte[] RenderPdf(string body)

@@ -42,7 +42,7 @@ namespace Obtanix.Data.Readers
                             while (string.IsNullOrWhiteSpace(reader.CurrentRecord[0]) && reader.Read());
                             // The search ended without a non-blank first field, so no columns are
                             // added.
-                            if (string.IsNullOrWhiteSpace(reader.CurrentRecord[0])) // 排除全空的情况
+                            if (reader.CurrentRecord == null || string.IsNullOrWhiteSpace(reader.CurrentRecord[0])) // 排除全空的情况
                             {
                                 return table;
                             }

@@ -33,7 +33,7 @@ namespace Obtanix.Data.Readers
         public DataTable ToDataTable()
         {
             var table = new DataTable();
-            using (var fs = new FileStream(FilePath, FileMode.Open))
+            using (var fs = new FileStream(FilePath, FileMode.Open, FileAccess.Read))
             using (var ps = new ExcelPackage(fs))
             {
                 //取出指定名称的表，未指定时取第一个表

@@ -61,6 +61,15 @@ namespace Belrivo.Web.Controllers
         public PackingSlipRepository PackingSlipRepository => _PackingSlipRepository ?? (_PackingSlipRepository = new PackingSlipRepository(DB));
         public TemplateRepository TemplateRepository => _TemplateRepository ?? (_TemplateRepository = new TemplateRepository(DB));
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _DB != null)
+            {
+                _DB.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         protected override void Initialize(RequestContext requestContext)
         {
             try

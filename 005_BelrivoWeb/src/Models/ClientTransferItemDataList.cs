@@ -115,7 +115,7 @@ namespace Belrivo.Web.Models
 		}
 		
 		public ClientTransferItemDataList() : this(null, null, true, true) { }
-		public ClientTransferItemDataList(RouteData routeData = null, HttpRequestBase request = null, bool initArgs = true, bool findInRequestParams = true) : base(null, null, true, true) 
+		public ClientTransferItemDataList(RouteData routeData = null, HttpRequestBase request = null, bool initArgs = true, bool findInRequestParams = true) : base(routeData, request, initArgs, findInRequestParams)
 		{
 			// Filters are read only when initArgs is true and a request exists. Otherwise every
 			// filter stays null.

@@ -17,7 +17,7 @@ namespace Obtanix.Web.Mvc
 		/// <summary>
 		/// 数据列表项
 		/// </summary>
-		public virtual IEnumerable<T> Items { get { if (base.Items == null) return new List<T>(); else return base.Items as IEnumerable<T>; } set { base.Items = value as IEnumerable<Object>; } }
+		public virtual IEnumerable<T> Items { get { if (base.Items == null) return new List<T>(); else return base.Items.Cast<T>(); } set { base.Items = value == null ? null : value.Cast<Object>(); } }
 		/// <summary>
 		/// 数据：原始数据
 		/// </summary>

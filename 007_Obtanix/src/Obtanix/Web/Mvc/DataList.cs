@@ -285,10 +285,10 @@ namespace Obtanix.Web.Mvc
 			if (CurrentPage > 1)
 			{
 				RouteValueData[CurrentPageKey] = 1;
-				nav = string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.FirstPage, actionName, controllerName, GetUniteRouteValues(NeatenRouteValues(routeValues1), routeValues), null).ToHtmlString(), "") + " ";
+				nav = string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.FirstPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), null).ToHtmlString(), "") + " ";
 				// CurrentPage reads its own field, so writing the page key does not change it.
 				RouteValueData[CurrentPageKey] = CurrentPage - 1;
-				nav += string.Format(navigationItemClothes, "<b></b>" + html.ActionLink(LE.DataListRes.PreviousPage, actionName, controllerName, GetUniteRouteValues(NeatenRouteValues(routeValues1), routeValues), null).ToHtmlString(), "prev") + " ";
+				nav += string.Format(navigationItemClothes, "<b></b>" + html.ActionLink(LE.DataListRes.PreviousPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), null).ToHtmlString(), "prev") + " ";
 			}
 			// Shows at most 8 numbers. Past page 5 of more than 8 pages, the window starts 4
 			// before the current page. For example, TotalPage 20 and CurrentPage 10 give 6 to 13.
@@ -301,16 +301,16 @@ namespace Obtanix.Web.Mvc
 				if (i != CurrentPage)
 				{
 					RouteValueData[CurrentPageKey] = i;
-					nav += string.Format(navigationItemClothes, html.ActionLink(i.ToString(), actionName, controllerName, GetUniteRouteValues(NeatenRouteValues(routeValues1), routeValues), null).ToHtmlString(), liClassName) + " ";
+					nav += string.Format(navigationItemClothes, html.ActionLink(i.ToString(), actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), null).ToHtmlString(), liClassName) + " ";
 				}
 				else
 					nav += string.Format(navigationItemClothes, string.Format(navigationItemelSectedClothes, i.ToString()), liClassName) + " ";
 			if (CurrentPage < TotalPage)
 			{
 				RouteValueData[CurrentPageKey] = CurrentPage + 1;
-				nav += string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.NextPage, actionName, controllerName, GetUniteRouteValues(NeatenRouteValues(routeValues1), routeValues), null).ToHtmlString() + "<b></b>", "next") + " ";
+				nav += string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.NextPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), null).ToHtmlString() + "<b></b>", "next") + " ";
 				RouteValueData[CurrentPageKey] = TotalPage;
-				nav += string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.LastPage, actionName, controllerName, GetUniteRouteValues(NeatenRouteValues(routeValues1), routeValues), null).ToHtmlString(), "");
+				nav += string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.LastPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), null).ToHtmlString(), "");
 			}
 			return new MvcHtmlString(string.Format(navigationClothes, nav));
 		}
@@ -329,9 +329,9 @@ namespace Obtanix.Web.Mvc
 		{
 			if (!ShowPagination || TotalPage < 2)
 				return null;
-			// The ActionLink overload used here has no controller argument, so controllerName only
-			// travels through RouteValues.
-			RouteValues.controllerName = controllerName;
+			// The ActionLink overload used here has no controller argument, so controllerName
+			// travels as the route value "controller" among the caller's values, not the list's own.
+			if (controllerName != null) routeValues = GetUniteRouteValues(new { controller = controllerName }, routeValues ?? new RouteValueDictionary());
 			string nav = "";
 			// This is the same instance as RouteValueData, so the page written before each link is
 			// the one that link carries.
@@ -339,9 +339,9 @@ namespace Obtanix.Web.Mvc
 			if (CurrentPage > 1)
 			{
 				RouteValueData[CurrentPageKey] = 1;
-				nav = string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.FirstPage, actionName, GetUniteRouteValues(NeatenRouteValues(routeValues1), routeValues), ajaxOptions), "first");
+				nav = string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.FirstPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), ajaxOptions), "first");
 				RouteValueData[CurrentPageKey] = CurrentPage - 1;
-				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.PreviousPage, actionName, GetUniteRouteValues(NeatenRouteValues(routeValues1), routeValues), ajaxOptions), "previous");
+				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.PreviousPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), ajaxOptions), "previous");
 			}
 			// This uses the same 8-number window as TextPageNavigation.
 			int index = TotalPage > 8 && CurrentPage > 5 ? CurrentPage - 4 : 1;
@@ -352,16 +352,16 @@ namespace Obtanix.Web.Mvc
 				if (i != CurrentPage)
 				{
 					RouteValueData[CurrentPageKey] = i;
-					nav += string.Format(navigationItemClothes, ajax.ActionLink(i.ToString(), actionName, GetUniteRouteValues(NeatenRouteValues(routeValues1), routeValues), ajaxOptions), liClassName);
+					nav += string.Format(navigationItemClothes, ajax.ActionLink(i.ToString(), actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), ajaxOptions), liClassName);
 				}
 				else
-					nav += string.Format(navigationItemelSectedClothes, i.ToString(), liClassName);
+					nav += string.Format(navigationItemClothes, string.Format(navigationItemelSectedClothes, i.ToString()), liClassName);
 			if (CurrentPage < TotalPage)
 			{
 				RouteValueData[CurrentPageKey] = CurrentPage + 1;
-				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.NextPage, actionName, GetUniteRouteValues(NeatenRouteValues(routeValues1), routeValues), ajaxOptions), "next");
+				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.NextPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), ajaxOptions), "next");
 				RouteValueData[CurrentPageKey] = TotalPage;
-				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.LastPage, actionName, GetUniteRouteValues(NeatenRouteValues(routeValues1), routeValues), ajaxOptions), "last");
+				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.LastPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), ajaxOptions), "last");
 			}
 			return new MvcHtmlString(string.Format(navigationClothes, nav));
 		}
@@ -400,9 +400,9 @@ namespace Obtanix.Web.Mvc
 			if (CurrentPage > 1)
 			{
 				RouteValueData[CurrentPageKey] = 1;
-				nav = string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.FirstPage, routeName, GetUniteRouteValues(NeatenRouteValues(oldRouteValues), routeValues), null).ToHtmlString(), "") + " ";
+				nav = string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.FirstPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(oldRouteValues)), null).ToHtmlString(), "") + " ";
 				RouteValueData[CurrentPageKey] = CurrentPage - 1;
-				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.PreviousPage, routeName, GetUniteRouteValues(NeatenRouteValues(oldRouteValues), routeValues), null).ToHtmlString(), "prev") + " ";
+				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.PreviousPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(oldRouteValues)), null).ToHtmlString(), "prev") + " ";
 			}
 			// This uses the same 8-number window as TextPageNavigation.
 			int index = TotalPage > 8 && CurrentPage > 5 ? CurrentPage - 4 : 1;
@@ -413,16 +413,16 @@ namespace Obtanix.Web.Mvc
 				if (i != CurrentPage)
 				{
 					RouteValueData[CurrentPageKey] = i;
-					nav += string.Format(navigationItemClothes, html.RouteLink(i.ToString(), routeName, GetUniteRouteValues(NeatenRouteValues(oldRouteValues), routeValues)).ToHtmlString(), liClassName) + " ";
+					nav += string.Format(navigationItemClothes, html.RouteLink(i.ToString(), routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(oldRouteValues))).ToHtmlString(), liClassName) + " ";
 				}
 				else
 					nav += string.Format(navigationItemClothes, string.Format(navigationItemelSectedClothes, i.ToString()), liClassName) + " ";
 			if (CurrentPage < TotalPage)
 			{
 				RouteValueData[CurrentPageKey] = CurrentPage + 1;
-				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.NextPage, routeName, GetUniteRouteValues(NeatenRouteValues(oldRouteValues), routeValues)).ToHtmlString() + "<b></b>", "next") + " ";
+				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.NextPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(oldRouteValues))).ToHtmlString() + "<b></b>", "next") + " ";
 				RouteValueData[CurrentPageKey] = TotalPage;
-				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.LastPage, routeName, GetUniteRouteValues(NeatenRouteValues(oldRouteValues), routeValues)).ToHtmlString(), "");
+				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.LastPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(oldRouteValues))).ToHtmlString(), "");
 			}
 			return new MvcHtmlString(string.Format(navigationClothes, nav));
 		}

@@ -16,9 +16,10 @@ namespace Obtanix.Web.Mvc
             {
                 string value = request[bindingContext.ModelName] ?? "";
                 TimeSpan result;
-                // Parsing uses the current culture. A missing or unparsable value gives null
-                // rather than a model error.
-                if (TimeSpan.TryParse(value, out result) || TimeSpan.TryParseExact(value, new string[] { "hh:mm", "ss" }, null, out result))
+                // Parsing uses the current culture. The exact formats come first, so a plain "45"
+                // reads as seconds, not days. A missing or unparsable value gives null rather than
+                // a model error.
+                if (TimeSpan.TryParseExact(value, new string[] { "hh:mm", "ss" }, null, out result) || TimeSpan.TryParse(value, out result))
                 {
                     return result;
                 }
