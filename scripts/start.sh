@@ -5,11 +5,11 @@
 # and the SMTP stand-in (stubs/SmtpPickup) that writes the site's mail into App_Data/Mail.
 # BELRIVO_PORT (8080), BELRIVO_FCGI_PORT (9000), BELRIVO_SPEECH_PORT (8090) and BELRIVO_SMTP_PORT
 # (8025, Web.config's smtp network port) choose the ports;
-# BELRIVO_SITE runs a copy of the site folder instead of 006_BelrivoWeb (the tests do).
+# BELRIVO_SITE runs a copy of the site folder instead of Belrivo.Web (the tests do).
 # scripts/stop.sh stops it.
 set -eu
 root=$(cd "$(dirname "$0")/.." && pwd)
-site=${BELRIVO_SITE:-$root/006_BelrivoWeb}
+site=${BELRIVO_SITE:-$root/Belrivo.Web}
 run=${BELRIVO_RUN:-$root/.run}
 port=${BELRIVO_PORT:-8080}
 fcgi=${BELRIVO_FCGI_PORT:-9000}

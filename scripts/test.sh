@@ -9,7 +9,7 @@ root=$(cd "$(dirname "$0")/.." && pwd)
 cd "$root"
 flock /tmp/belrivo-build.lock dotnet build Belrivo.sln -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
 tmp=$(mktemp -d)
-cp -r 006_BelrivoWeb "$tmp/site" && rm -rf "$tmp/site/App_Data" "$tmp/site/obj"
+cp -r Belrivo.Web "$tmp/site" && rm -rf "$tmp/site/App_Data" "$tmp/site/obj"
 export BELRIVO_SITE=$tmp/site BELRIVO_RUN=$tmp/run
 export BELRIVO_PORT=${BELRIVO_TEST_PORT:-8081} BELRIVO_FCGI_PORT=${BELRIVO_TEST_FCGI_PORT:-9001}
 export BELRIVO_SPEECH_PORT=${BELRIVO_TEST_SPEECH_PORT:-8091}

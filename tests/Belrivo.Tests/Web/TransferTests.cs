@@ -136,7 +136,7 @@ namespace Belrivo.Tests.Web
         /// </summary>
         private static string[] Mail(string address)
         {
-            var site = Environment.GetEnvironmentVariable("BELRIVO_SITE") ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../006_BelrivoWeb");
+            var site = Environment.GetEnvironmentVariable("BELRIVO_SITE") ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../Belrivo.Web");
             return Directory.GetFiles(Path.Combine(site, "App_Data/Mail"), "*.eml").Select(File.ReadAllText)
                 .Where(m => m.Contains("X-Receiver: " + address)).ToArray();
         }
