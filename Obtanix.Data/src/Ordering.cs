@@ -14,7 +14,7 @@ namespace Obtanix.Data
     {
         void Move(object id, bool isUp);
 
-        int GetNextOrdering(object paramx);
+        int GetNextOrdering(object filter);
     }
 
     /// <summary>
@@ -83,11 +83,11 @@ namespace Obtanix.Data
         /// <summary>
         /// 构造函数
         /// </summary>
-        /// <param name="cdc">数据上下文</param>
-        public Ordering(DataContext cdc)
+        /// <param name="db">数据上下文</param>
+        public Ordering(DataContext db)
         {
             // Default column names are "Ordering" and "ParentID".
-            Init(cdc, "Ordering", "ParentID");
+            Init(db, "Ordering", "ParentID");
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace Obtanix.Data
             string selectMaxSql = string.Format("SELECT MAX({0}) FROM {1}", OrderingField, TableName);
             if (HasParent)
             {
-                PropertyInfo parentProp = ((PropertyInfo[])ENTITY_PROPS)
+                PropertyInfo parentProp = ENTITY_PROPS
                   .Single(p => p.Name.ToLower() == this.ParentField.ToLower());
                 parentID = parentProp.GetValue(ordering, null);
                 whereSql = string.Format(" WHERE [{0}]", ParentField);
@@ -276,17 +276,17 @@ namespace Obtanix.Data
         /// <summary>
         /// 获取新条目的最大序号
         /// </summary>
-        /// <param name="paramx"></param>
+        /// <param name="filter"></param>
         /// <returns></returns>
-        public virtual int GetNextOrdering(object paramx)
+        public virtual int GetNextOrdering(object filter)
         {
-            // paramx property names are used as column names, for example new { ParentID = 5 }
+            // filter property names are used as column names, for example new { ParentID = 5 }
             // gives WHERE [ParentID]={0}. Existing 1, 2, 4 gives 5; no matching rows gives 1.
-            var props = paramx.GetType().GetProperties();
+            var props = filter.GetType().GetProperties();
             Dictionary<string, object> properties = new Dictionary<string, object>();
             foreach (var prop in props)
             {
-                properties.Add(prop.Name, prop.GetValue(paramx, null));
+                properties.Add(prop.Name, prop.GetValue(filter, null));
             }
             var sql = string.Format("SELECT [{0}] FROM {1}", OrderingField, TableName);
             if (properties.Count > 0)
@@ -296,12 +296,12 @@ namespace Obtanix.Data
                 (p.Value == null ? " IS NULL" : "={" + (i++).ToString() + "}");
                 sql += " WHERE " + properties.Select(exp).Aggregate((p1, p2) => p1 + " AND " + p2);
             }
-            var exitOrderings = this.DB.ExecuteQuery<int>(sql, properties.Where(p => p.Value != null).Select(p => p.Value).ToArray()).ToArray();
-            if (exitOrderings.Count() == 0)
+            var existingOrderings = this.DB.ExecuteQuery<int>(sql, properties.Where(p => p.Value != null).Select(p => p.Value).ToArray()).ToArray();
+            if (existingOrderings.Count() == 0)
             {
                 return 1;
             }
-            return exitOrderings.Max() + 1;
+            return existingOrderings.Max() + 1;
         }
     }
 }

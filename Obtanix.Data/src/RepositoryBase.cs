@@ -9,7 +9,7 @@ namespace Obtanix.Data
     /// <summary>
     /// 非泛型类数据仓库的基类
     /// </summary>
-    public class RepositoryBase : IRepositroy, IDisposable
+    public class RepositoryBase : IRepository, IDisposable
     {
         /// <summary>
         /// Reached by derived classes through DB. The parameterless constructor leaves it null, so
@@ -201,7 +201,7 @@ namespace Obtanix.Data
     /// 数据仓库的基类.
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    public abstract class RepositoryBase<T> : RepositoryBase, IRepositroy<T> where T : class
+    public abstract class RepositoryBase<T> : RepositoryBase, IRepository<T> where T : class
     {
         // 用于编辑值为空字符时使用
         private const string notEmpty = " ";
@@ -247,7 +247,7 @@ namespace Obtanix.Data
             return string.IsNullOrEmpty(oldValue) ? notEmpty : string.Empty;
         }
 
-        #region IRepositroy Members
+        #region IRepository Members
 
         /// <summary>
         /// 根据查询条件获取一个实体对象.
@@ -366,6 +366,6 @@ namespace Obtanix.Data
         /// <param name="obj">实体对象</param>
         public abstract void Update(T obj);
 
-        #endregion IRepositroy Members
+        #endregion IRepository Members
     }
 }

@@ -8,7 +8,7 @@ namespace Obtanix.Data
     /// <summary>
     /// 数据库操作仓储接口
     /// </summary>
-    internal interface IRepositroy : IDisposable
+    internal interface IRepository : IDisposable
     {
         /// <summary>
         /// The context that every typed repository shares; Save writes its changes.
@@ -26,7 +26,7 @@ namespace Obtanix.Data
     /// 数据库操作仓储接口
     /// </summary>
     /// <typeparam name="T"></typeparam>
-    internal interface IRepositroy<T> : IRepositroy
+    internal interface IRepository<T> : IRepository
         where T : class
     {
         /// <summary>
