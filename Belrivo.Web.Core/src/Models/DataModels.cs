@@ -35,7 +35,7 @@ namespace Belrivo.Web.Models
 			// {0} receives the page links. In the item template {1} receives an extra CSS class.
 			navigationClothes = "<div class='dataTables_paginate paging_full_numbers'>{0}</div>";
 			navigationItemClothes = "<span class='paginate_button {1}'>{0}</span>";
-			navigationItemelSectedClothes = "<span class='paginate_active'>{0}</span>";
+			navigationItemSelectedClothes = "<span class='paginate_active'>{0}</span>";
 		}
 	}
 

@@ -36,7 +36,7 @@ namespace Obtanix.Web.Mvc
 		/// <summary>
 		/// 网页导航当前元素
 		/// </summary>
-		public string navigationItemelSectedClothes = "<span class='selected'>{0}</span>";
+		public string navigationItemSelectedClothes = "<span class='selected'>{0}</span>";
 		/// <summary>
 		/// 总条数
 		/// </summary>
@@ -182,18 +182,18 @@ namespace Obtanix.Web.Mvc
 				routeValues = this.routeValues;
 			if (!String.IsNullOrEmpty(Flag))
 			{
-				RouteValueDictionary routeValues2 = new RouteValueDictionary();
+				RouteValueDictionary prefixedRouteValues = new RouteValueDictionary();
 				foreach (var item in routeValues)
 				{
 					// Keys that already start with Flag (case-insensitive, current culture) are
 					// kept as they are, so applying the prefix twice is harmless. With Flag "a",
 					// key "p" becomes "ap".
 					if (!item.Key.StartsWith(Flag, StringComparison.CurrentCultureIgnoreCase))
-						routeValues2.Add(Flag + item.Key, item.Value);
+						prefixedRouteValues.Add(Flag + item.Key, item.Value);
 					else
-						routeValues2.Add(item.Key, item.Value);
+						prefixedRouteValues.Add(item.Key, item.Value);
 				}
-				routeValues = routeValues2;
+				routeValues = prefixedRouteValues;
 			}
 			return routeValues;
 		}
@@ -278,17 +278,15 @@ namespace Obtanix.Web.Mvc
 			if (!ShowPagination || TotalPage < 2)
 				return null;
 			string nav = "";
-			// This is the same instance as RouteValueData, not a copy. Each write to
-			// CurrentPageKey just before a link is what that link carries, so the write must stay
-			// ahead of its link. The key is left holding the last page written.
-			RouteValueDictionary routeValues1 = RouteValueData;
+			// Each write to CurrentPageKey just before a link is what that link carries, so the
+			// write must stay ahead of its link. The key is left holding the last page written.
 			if (CurrentPage > 1)
 			{
 				RouteValueData[CurrentPageKey] = 1;
-				nav = string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.FirstPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), null).ToHtmlString(), "") + " ";
+				nav = string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.FirstPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), null).ToHtmlString(), "") + " ";
 				// CurrentPage reads its own field, so writing the page key does not change it.
 				RouteValueData[CurrentPageKey] = CurrentPage - 1;
-				nav += string.Format(navigationItemClothes, "<b></b>" + html.ActionLink(LE.DataListRes.PreviousPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), null).ToHtmlString(), "prev") + " ";
+				nav += string.Format(navigationItemClothes, "<b></b>" + html.ActionLink(LE.DataListRes.PreviousPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), null).ToHtmlString(), "prev") + " ";
 			}
 			// Shows at most 8 numbers. Past page 5 of more than 8 pages, the window starts 4
 			// before the current page. For example, TotalPage 20 and CurrentPage 10 give 6 to 13.
@@ -301,16 +299,16 @@ namespace Obtanix.Web.Mvc
 				if (i != CurrentPage)
 				{
 					RouteValueData[CurrentPageKey] = i;
-					nav += string.Format(navigationItemClothes, html.ActionLink(i.ToString(), actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), null).ToHtmlString(), liClassName) + " ";
+					nav += string.Format(navigationItemClothes, html.ActionLink(i.ToString(), actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), null).ToHtmlString(), liClassName) + " ";
 				}
 				else
-					nav += string.Format(navigationItemClothes, string.Format(navigationItemelSectedClothes, i.ToString()), liClassName) + " ";
+					nav += string.Format(navigationItemClothes, string.Format(navigationItemSelectedClothes, i.ToString()), liClassName) + " ";
 			if (CurrentPage < TotalPage)
 			{
 				RouteValueData[CurrentPageKey] = CurrentPage + 1;
-				nav += string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.NextPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), null).ToHtmlString() + "<b></b>", "next") + " ";
+				nav += string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.NextPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), null).ToHtmlString() + "<b></b>", "next") + " ";
 				RouteValueData[CurrentPageKey] = TotalPage;
-				nav += string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.LastPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), null).ToHtmlString(), "");
+				nav += string.Format(navigationItemClothes, html.ActionLink(LE.DataListRes.LastPage, actionName, controllerName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), null).ToHtmlString(), "");
 			}
 			return new MvcHtmlString(string.Format(navigationClothes, nav));
 		}
@@ -333,15 +331,13 @@ namespace Obtanix.Web.Mvc
 			// travels as the route value "controller" among the caller's values, not the list's own.
 			if (controllerName != null) routeValues = GetUniteRouteValues(new { controller = controllerName }, routeValues ?? new RouteValueDictionary());
 			string nav = "";
-			// This is the same instance as RouteValueData, so the page written before each link is
-			// the one that link carries.
-			RouteValueDictionary routeValues1 = RouteValueData;
+			// The page written before each link is the one that link carries.
 			if (CurrentPage > 1)
 			{
 				RouteValueData[CurrentPageKey] = 1;
-				nav = string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.FirstPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), ajaxOptions), "first");
+				nav = string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.FirstPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), ajaxOptions), "first");
 				RouteValueData[CurrentPageKey] = CurrentPage - 1;
-				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.PreviousPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), ajaxOptions), "previous");
+				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.PreviousPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), ajaxOptions), "previous");
 			}
 			// This uses the same 8-number window as TextPageNavigation.
 			int index = TotalPage > 8 && CurrentPage > 5 ? CurrentPage - 4 : 1;
@@ -352,16 +348,16 @@ namespace Obtanix.Web.Mvc
 				if (i != CurrentPage)
 				{
 					RouteValueData[CurrentPageKey] = i;
-					nav += string.Format(navigationItemClothes, ajax.ActionLink(i.ToString(), actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), ajaxOptions), liClassName);
+					nav += string.Format(navigationItemClothes, ajax.ActionLink(i.ToString(), actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), ajaxOptions), liClassName);
 				}
 				else
-					nav += string.Format(navigationItemClothes, string.Format(navigationItemelSectedClothes, i.ToString()), liClassName);
+					nav += string.Format(navigationItemClothes, string.Format(navigationItemSelectedClothes, i.ToString()), liClassName);
 			if (CurrentPage < TotalPage)
 			{
 				RouteValueData[CurrentPageKey] = CurrentPage + 1;
-				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.NextPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), ajaxOptions), "next");
+				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.NextPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), ajaxOptions), "next");
 				RouteValueData[CurrentPageKey] = TotalPage;
-				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.LastPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(routeValues1)), ajaxOptions), "last");
+				nav += string.Format(navigationItemClothes, ajax.ActionLink(LE.DataListRes.LastPage, actionName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), ajaxOptions), "last");
 			}
 			return new MvcHtmlString(string.Format(navigationClothes, nav));
 		}
@@ -373,18 +369,18 @@ namespace Obtanix.Web.Mvc
 		{
 			return AjaxTextPageNavigation(ajax, actionName, controllerName, ajaxOptions, "");
 		}
-		public virtual MvcHtmlString AjaxTextPageNavigation(AjaxHelper ajax, String actionName, String controllerName, Object rotueValues, AjaxOptions ajaxOptions)
+		public virtual MvcHtmlString AjaxTextPageNavigation(AjaxHelper ajax, String actionName, String controllerName, Object routeValues, AjaxOptions ajaxOptions)
 		{
-			return AjaxTextPageNavigation(ajax, actionName, controllerName, rotueValues, ajaxOptions, "");
+			return AjaxTextPageNavigation(ajax, actionName, controllerName, routeValues, ajaxOptions, "");
 		}
 		public virtual MvcHtmlString AjaxTextPageNavigation(AjaxHelper ajax, String actionName, AjaxOptions ajaxOptions)
 		{
 			// The controller name is passed as null.
 			return AjaxTextPageNavigation(ajax, actionName, null, ajaxOptions);
 		}
-		public virtual MvcHtmlString AjaxTextPageNavigation(AjaxHelper ajax, String actionName, Object rotueValues, AjaxOptions ajaxOptions)
+		public virtual MvcHtmlString AjaxTextPageNavigation(AjaxHelper ajax, String actionName, Object routeValues, AjaxOptions ajaxOptions)
 		{
-			return AjaxTextPageNavigation(ajax, actionName, null, rotueValues, ajaxOptions);
+			return AjaxTextPageNavigation(ajax, actionName, null, routeValues, ajaxOptions);
 		}
 		/// <summary>
 		/// 导航页码
@@ -394,15 +390,13 @@ namespace Obtanix.Web.Mvc
 			if (!ShowPagination || TotalPage < 2)
 				return null;
 			string nav = "";
-			// This is the same instance as RouteValueData, not a snapshot. It is the page written
-			// before each link that the link carries.
-			RouteValueDictionary oldRouteValues = RouteValueData;
+			// It is the page written before each link that the link carries.
 			if (CurrentPage > 1)
 			{
 				RouteValueData[CurrentPageKey] = 1;
-				nav = string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.FirstPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(oldRouteValues)), null).ToHtmlString(), "") + " ";
+				nav = string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.FirstPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), null).ToHtmlString(), "") + " ";
 				RouteValueData[CurrentPageKey] = CurrentPage - 1;
-				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.PreviousPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(oldRouteValues)), null).ToHtmlString(), "prev") + " ";
+				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.PreviousPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData)), null).ToHtmlString(), "prev") + " ";
 			}
 			// This uses the same 8-number window as TextPageNavigation.
 			int index = TotalPage > 8 && CurrentPage > 5 ? CurrentPage - 4 : 1;
@@ -413,16 +407,16 @@ namespace Obtanix.Web.Mvc
 				if (i != CurrentPage)
 				{
 					RouteValueData[CurrentPageKey] = i;
-					nav += string.Format(navigationItemClothes, html.RouteLink(i.ToString(), routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(oldRouteValues))).ToHtmlString(), liClassName) + " ";
+					nav += string.Format(navigationItemClothes, html.RouteLink(i.ToString(), routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData))).ToHtmlString(), liClassName) + " ";
 				}
 				else
-					nav += string.Format(navigationItemClothes, string.Format(navigationItemelSectedClothes, i.ToString()), liClassName) + " ";
+					nav += string.Format(navigationItemClothes, string.Format(navigationItemSelectedClothes, i.ToString()), liClassName) + " ";
 			if (CurrentPage < TotalPage)
 			{
 				RouteValueData[CurrentPageKey] = CurrentPage + 1;
-				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.NextPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(oldRouteValues))).ToHtmlString() + "<b></b>", "next") + " ";
+				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.NextPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData))).ToHtmlString() + "<b></b>", "next") + " ";
 				RouteValueData[CurrentPageKey] = TotalPage;
-				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.LastPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(oldRouteValues))).ToHtmlString(), "");
+				nav += string.Format(navigationItemClothes, html.RouteLink(LE.DataListRes.LastPage, routeName, GetUniteRouteValues(routeValues, NeatenRouteValues(RouteValueData))).ToHtmlString(), "");
 			}
 			return new MvcHtmlString(string.Format(navigationClothes, nav));
 		}

@@ -7,11 +7,11 @@ namespace Obtanix.Web.Mvc
     public partial class ExtDataList<T> : DataList<T>
     {
         /// <summary>
-        /// se is a const, so its value is already there even though it is declared below; sec holds
-        /// its characters for use as split separators.
+        /// Separator is a const, so its value is already there even though it is declared below;
+        /// SeparatorChars holds its characters for use as split separators.
         /// </summary>
-        protected static readonly char[] sec = se.ToCharArray();
-        protected const string se = ",";
+        protected static readonly char[] SeparatorChars = Separator.ToCharArray();
+        protected const string Separator = ",";
 
         protected readonly HttpRequestBase Request;
 
@@ -102,9 +102,8 @@ namespace Obtanix.Web.Mvc
             if (_FindInRequestParams)
             {
                 string parms = Request[key];
-                ret = parms;
                 if (parms != null)
-                    return ret as string;
+                    return parms;
             }
             return (RouteData.DataTokens[key] ?? string.Empty).ToString();
         }

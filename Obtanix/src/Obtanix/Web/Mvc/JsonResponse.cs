@@ -29,7 +29,7 @@ namespace Obtanix.Web.Mvc
             this.success = false;
             this.message = string.Empty;
         }
-        public void AppendMessage(string msg, string se = "<br/>")
+        public void AppendMessage(string msg, string separator = "<br/>")
         {
             if (!string.IsNullOrEmpty(msg))
             {
@@ -39,15 +39,15 @@ namespace Obtanix.Web.Mvc
                 }
                 // The separator follows every message, the last included, e.g. "a<br/>b<br/>". A
                 // null separator means none; empty messages are skipped.
-                this.message += msg + (se ?? string.Empty);
+                this.message += msg + (separator ?? string.Empty);
             }
         }
-        public void AppendMessage(Exception ex, string se = "<br/>")
+        public void AppendMessage(Exception ex, string separator = "<br/>")
         {
             if (ex != null)
             {
                 // Only this exception's message is added, not those of inner exceptions.
-                AppendMessage(ex.Message, se);
+                AppendMessage(ex.Message, separator);
             }
         }
     }

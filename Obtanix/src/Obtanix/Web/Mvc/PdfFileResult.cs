@@ -201,14 +201,14 @@ namespace Obtanix.Web.Mvc
 
                         // Unknown tags are accepted while parsing instead of being rejected.
                         hpc.SetAcceptUnknown(true).AutoBookmark(true).SetTagFactory(iTextSharp.tool.xml.html.Tags.GetHtmlTagProcessorFactory());
-                        iTextSharp.tool.xml.IPipeline pipline = new iTextSharp.tool.xml.pipeline.css.CssResolverPipeline(cssResolver, new iTextSharp.tool.xml.pipeline.html.HtmlPipeline(hpc, new iTextSharp.tool.xml.pipeline.end.ElementHandlerPipeline(elements, null)));
-                        iTextSharp.tool.xml.XMLWorker worker = new iTextSharp.tool.xml.XMLWorker(pipline, true);
+                        iTextSharp.tool.xml.IPipeline pipeline = new iTextSharp.tool.xml.pipeline.css.CssResolverPipeline(cssResolver, new iTextSharp.tool.xml.pipeline.html.HtmlPipeline(hpc, new iTextSharp.tool.xml.pipeline.end.ElementHandlerPipeline(elements, null)));
+                        iTextSharp.tool.xml.XMLWorker worker = new iTextSharp.tool.xml.XMLWorker(pipeline, true);
                         iTextSharp.tool.xml.parser.XMLParser parser = new iTextSharp.tool.xml.parser.XMLParser();
                         parser.AddListener(worker);
                         // Parsed elements collect in the list and are then moved into the single
                         // cell in document order.
-                        parser.Parse((TextReader)reader);
-                        foreach (IElement item in (List<IElement>)elements)
+                        parser.Parse(reader);
+                        foreach (IElement item in elements)
                         {
                             pCell.AddElement(item);
                         }

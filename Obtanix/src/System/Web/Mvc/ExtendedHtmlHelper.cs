@@ -35,7 +35,7 @@ namespace System.Web.Mvc {
 
         /// <returns></returns>
 
-        public static MvcHtmlString CheckBoxList(this HtmlHelper helper, string name, IEnumerable<SelectListItem> items, string @class = "", bool selecteAllBtn = true, string labelID = "selectall") {
+        public static MvcHtmlString CheckBoxList(this HtmlHelper helper, string name, IEnumerable<SelectListItem> items, string @class = "", bool selectAllBtn = true, string labelID = "selectall") {
 
             string result = "";
 
@@ -53,7 +53,7 @@ namespace System.Web.Mvc {
 
             // The select-all box carries the group name in rel. Two lists on one page need
             // different labelID values to keep ids unique.
-            if (selecteAllBtn) {
+            if (selectAllBtn) {
 
                 string encodedLabelID = HttpUtility.HtmlEncode(labelID);
 
@@ -103,7 +103,7 @@ namespace System.Web.Mvc {
 
 
 
-        public static MvcHtmlString CheckBoxList(this HtmlHelper helper, string name, string sectionName, string selectedValues, string @class = "", bool selecteAllBtn = true, string labelID = "selectall") {
+        public static MvcHtmlString CheckBoxList(this HtmlHelper helper, string name, string sectionName, string selectedValues, string @class = "", bool selectAllBtn = true, string labelID = "selectall") {
 
             ConfigItem config = GetConfig();
 
@@ -112,7 +112,7 @@ namespace System.Web.Mvc {
 
 
 
-            return CheckBoxList(helper, name, items, @class, selecteAllBtn, labelID);
+            return CheckBoxList(helper, name, items, @class, selectAllBtn, labelID);
 
         }
 
@@ -171,8 +171,7 @@ namespace System.Web.Mvc {
                 var config = GetConfig();
                 // Takes the first item whose value contains the input as a substring, e.g. input
                 // "1" also matches "10". The section must hold such an item.
-                var text = helper.Label(config.Get(sectionName).Items.Where(d => d.Value.Contains(selectedValues)).FirstOrDefault().Name);
-                return text;
+                return helper.Label(config.Get(sectionName).Items.Where(d => d.Value.Contains(selectedValues)).FirstOrDefault().Name);
 
             }
 
