@@ -352,12 +352,12 @@ namespace Belrivo.DAL
                     if (previousValue != null)
                     {
                         this._ClientTransfer.Entity = null;
-                        previousValue.ClientTransferRelations2.Remove(this);
+                        previousValue.ClientTransferRelations.Remove(this);
                     }
                     this._ClientTransfer.Entity = value;
                     if (value != null)
                     {
-                        value.ClientTransferRelations2.Add(this);
+                        value.ClientTransferRelations.Add(this);
                         this._TransferId = value.ID;
                     }
                     else

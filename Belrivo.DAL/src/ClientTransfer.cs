@@ -721,7 +721,7 @@ namespace Belrivo.DAL
 		/// These are the relation rows that point at this transfer through TransferId.
 		/// </summary>
 		[global::System.Data.Linq.Mapping.AssociationAttribute(Name="ClientTransfer_ClientTransferRelation", Storage="_ClientTransferRelations", ThisKey="ID", OtherKey="TransferId")]
-		public EntitySet<ClientTransferRelation> ClientTransferRelations2
+		public EntitySet<ClientTransferRelation> ClientTransferRelations
 		{
 			get
 			{

@@ -20,8 +20,7 @@ namespace Belrivo.DAL
 
 			if (isLoadOut.HasValue)
 			{
-				bool loadout = isLoadOut.Value;
-				return Find(isLocal: isLocal, isLoadOut: loadout).FirstOrDefault(d => d.ID == id);
+				return Find(isLocal: isLocal, isLoadOut: isLoadOut).FirstOrDefault(d => d.ID == id);
 			}
 
 			return Get(d => d.ID == id);
@@ -162,7 +161,7 @@ namespace Belrivo.DAL
 			// Relation rows on both sides are queued for deletion before the transfer itself. All
 			// of it takes effect on SubmitChanges.
 			DB.ClientTransferRelation.DeleteAllOnSubmit<ClientTransferRelation>(obj.ClientTransferRelations1);
-			DB.ClientTransferRelation.DeleteAllOnSubmit<ClientTransferRelation>(obj.ClientTransferRelations2);
+			DB.ClientTransferRelation.DeleteAllOnSubmit<ClientTransferRelation>(obj.ClientTransferRelations);
 
 			base.Delete(obj);
 		}

@@ -33,7 +33,7 @@ namespace Belrivo.DAL
         /// Filters combine with AND, and null or empty arguments are skipped, so no arguments
         /// returns every slip. The query runs only when enumerated.
         /// </summary>
-        public IQueryable<PackingSlip> Find(string searchReference = null, string keywrod = null, string toRmp = null, DateTime? sDate = null, DateTime? eDate = null, bool? isDraft = null, IEnumerable<Guid> excludeIds = null)
+        public IQueryable<PackingSlip> Find(string searchReference = null, string keyword = null, string toRmp = null, DateTime? sDate = null, DateTime? eDate = null, bool? isDraft = null, IEnumerable<Guid> excludeIds = null)
         {
             var es = GetAll();
 
@@ -47,15 +47,15 @@ namespace Belrivo.DAL
                 es = es.Where(d => d.ToRMP == toRmp);
             }
 
-            if (!string.IsNullOrEmpty(keywrod))
+            if (!string.IsNullOrEmpty(keyword))
             {
                 // The keyword may match any of the five text columns.
                 es = es.Where(d =>
-                    d.Reference.Contains(keywrod) ||
-                    d.FromLocation.Contains(keywrod) ||
-                    d.FromRMP.Contains(keywrod) ||
-                    d.ToLocation.Contains(keywrod) ||
-                    d.ToRMP.Contains(keywrod)
+                    d.Reference.Contains(keyword) ||
+                    d.FromLocation.Contains(keyword) ||
+                    d.FromRMP.Contains(keyword) ||
+                    d.ToLocation.Contains(keyword) ||
+                    d.ToRMP.Contains(keyword)
                     );
             }
             if (sDate.HasValue)

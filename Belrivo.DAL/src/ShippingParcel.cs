@@ -72,11 +72,11 @@ namespace Belrivo.DAL
         {
             get
             {
-                return ShippedUtc.HasValue ? (DateTime?)ShippedUtc.Value.ToLocalTime() : (DateTime?)null;
+                return ShippedUtc.HasValue ? (DateTime?)ShippedUtc.Value.ToLocalTime() : null;
             }
             set
             {
-                ShippedUtc = value.HasValue ? (DateTime?)value.Value.ToUniversalTime() : (DateTime?)null;
+                ShippedUtc = value.HasValue ? (DateTime?)value.Value.ToUniversalTime() : null;
             }
         }
         /// <summary>
@@ -98,11 +98,11 @@ namespace Belrivo.DAL
         {
             get
             {
-                return DeletedUtc.HasValue ? (DateTime?)DeletedUtc.Value.ToLocalTime() : (DateTime?)null;
+                return DeletedUtc.HasValue ? (DateTime?)DeletedUtc.Value.ToLocalTime() : null;
             }
             set
             {
-                DeletedUtc = value.HasValue ? (DateTime?)value.Value.ToUniversalTime() : (DateTime?)null;
+                DeletedUtc = value.HasValue ? (DateTime?)value.Value.ToUniversalTime() : null;
             }
         }
 

@@ -59,8 +59,8 @@ namespace Belrivo.DAL
                 // The local calendar day is turned into a UTC window. At UTC+8, local midnight is
                 // 16:00 UTC the previous day, so the window runs from 16:00 to 16:00 UTC.
                 var utcDate = createdDate.Value.Date.ToUniversalTime();
-                var utcNexDate = utcDate.AddDays(1);
-                query = query.Where(d => d.CreatedUtc >= utcDate && d.CreatedUtc < utcNexDate);
+                var utcNextDate = utcDate.AddDays(1);
+                query = query.Where(d => d.CreatedUtc >= utcDate && d.CreatedUtc < utcNextDate);
             }
 
             if (sCreatedTime != null)
@@ -80,7 +80,7 @@ namespace Belrivo.DAL
             }
             #endregion created
 
-            #region shippped
+            #region shipped
             if (isShipped != null)
             {
                 query = isShipped.Value == true
@@ -90,10 +90,10 @@ namespace Belrivo.DAL
             if (shippedDate != null)
             {
                 var utcDate = shippedDate.Value.Date.ToUniversalTime();
-                var utcNexDate = utcDate.AddDays(1);
+                var utcNextDate = utcDate.AddDays(1);
                 // SQL comparisons with NULL are never true, so the ShippedUtc date and range
                 // filters also exclude unshipped parcels.
-                query = query.Where(d => d.ShippedUtc >= utcDate && d.ShippedUtc < utcNexDate);
+                query = query.Where(d => d.ShippedUtc >= utcDate && d.ShippedUtc < utcNextDate);
             }
 
             if (sShippedTime != null)
@@ -107,7 +107,7 @@ namespace Belrivo.DAL
                 eShippedTime = eShippedTime.Value.ToUniversalTime();
                 query = query.Where(d => d.ShippedUtc <= eShippedTime);
             }
-            #endregion shippped
+            #endregion shipped
 
             #region deleted
             if (isDeleted != null)
@@ -120,9 +120,9 @@ namespace Belrivo.DAL
             if (deletedDate != null)
             {
                 var utcDate = deletedDate.Value.Date.ToUniversalTime();
-                var utcNexDate = utcDate.AddDays(1);
+                var utcNextDate = utcDate.AddDays(1);
                 // As with shipping, these filters keep only rows that have a DeletedUtc.
-                query = query.Where(d => d.DeletedUtc >= utcDate && d.DeletedUtc < utcNexDate);
+                query = query.Where(d => d.DeletedUtc >= utcDate && d.DeletedUtc < utcNextDate);
             }
 
             if (sDeletedTime != null)

@@ -43,15 +43,15 @@ namespace Belrivo.DAL
         /// <summary>
         /// Filters combine; keyword matches name or RMP number, the others one field each.
         /// </summary>
-        public IQueryable<Supplier> Find(string keyword = null , string searchName = null , string searchSMP = null , IEnumerable<Guid> excludeIds = null)
+        public IQueryable<Supplier> Find(string keyword = null , string searchName = null , string searchRMP = null , IEnumerable<Guid> excludeIds = null)
         {
             var datas = GetAll();
             if (!string.IsNullOrEmpty(keyword))
                 datas = datas.Where(d => d.Name.Contains(keyword) || d.RMPNumber.Contains(keyword));
             if (!string.IsNullOrEmpty(searchName))
                 datas = datas.Where(d => d.Name.Contains(searchName));
-            if (!string.IsNullOrEmpty(searchSMP))
-                datas = datas.Where(d => d.RMPNumber.Contains(searchSMP));
+            if (!string.IsNullOrEmpty(searchRMP))
+                datas = datas.Where(d => d.RMPNumber.Contains(searchRMP));
 
             // An empty excludeIds list removes nothing.
             if (excludeIds != null)

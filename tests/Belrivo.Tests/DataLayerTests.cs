@@ -269,7 +269,7 @@ namespace Belrivo.Tests
                 var id = slips.Get("R-2").ID;
                 Assert.Null(slips.Get("R-2", new[] { id }));
                 foreach (var hit in new[] { "r-2 R-2", "harb R-1", "F-77 R-2", "depot R-3", "t-88 R-1" })
-                    Assert.Equal(new[] { hit.Split(' ')[1] }, Sorted(slips.Find(keywrod: hit.Split(' ')[0]), d => d.Reference));
+                    Assert.Equal(new[] { hit.Split(' ')[1] }, Sorted(slips.Find(keyword: hit.Split(' ')[0]), d => d.Reference));
                 Assert.Equal(new[] { "R-1" }, Sorted(slips.Find(isDraft: true), d => d.Reference));
                 Assert.Equal(new[] { "R-2" }, Sorted(slips.Find(isDraft: false, sDate: Day(2), eDate: Day(2)), d => d.Reference));
                 slips.Delete(slips.Get("R-3"));

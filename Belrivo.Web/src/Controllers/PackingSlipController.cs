@@ -34,7 +34,7 @@ namespace Belrivo.Web.Controllers
 
             //--------------------Get necessary data--------------
             PackingSlipDataList currDataList = new PackingSlipDataList();
-            currDataList.FillData(PackingSlipRepository.Find(keywrod: currDataList.Keyword, toRmp: currDataList.ToRMP, sDate: currDataList.FromDate, eDate: currDataList.ToDate, isDraft: currDataList.IsDraft));
+            currDataList.FillData(PackingSlipRepository.Find(keyword: currDataList.Keyword, toRmp: currDataList.ToRMP, sDate: currDataList.FromDate, eDate: currDataList.ToDate, isDraft: currDataList.IsDraft));
 
             //--------------------prepare result--------------
             return View(this.IsRequestPartial ? "List" : "Index", currDataList);
