@@ -389,7 +389,7 @@ namespace Belrivo.Web.Models
 	}
 	#endregion
 
-	#region class LoadOutProdctList
+	#region class LoadOutProductList
 	public class LoadOutProductList
 	{
 		public bool IsDraft { get; set; }
@@ -522,7 +522,7 @@ namespace Belrivo.Web.Models
 	}
 	#endregion
 
-	#region class LocalTransferProdctList
+	#region class LocalTransferProductList
 	public class LocalTransferProductList
 	{
 		public bool IsDraft { get; set; }

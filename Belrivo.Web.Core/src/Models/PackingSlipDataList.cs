@@ -58,15 +58,13 @@ namespace Belrivo.Web.Models
         public void FillData(IQueryable<PackingSlip> data)
         {
             // Unlisted or null OrderBy falls back to newest date first.
-            var sorted =
+            data =
                 OrderBy == "date_asc" ? data.OrderBy(d => d.Date)
                 : OrderBy == "c_date_asc" ? data.OrderBy(d => d.Completed)
                 : OrderBy == "c_date_desc" ? data.OrderByDescending(d => d.Completed)
                 : OrderBy == "ref_asc" ? data.OrderBy(d => d.Reference)
                 : OrderBy == "ref_desc" ? data.OrderByDescending(d => d.Reference)
                 : data.OrderByDescending(d => d.Date);
-
-            data = sorted;
 
             // Paging follows sorting so each page is a slice of the ordered set; Total comes from
             // the same call.

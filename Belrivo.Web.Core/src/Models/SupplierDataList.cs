@@ -10,7 +10,7 @@ namespace Belrivo.Web.Models
     /// </summary>
     public class SupplierDataList : BelrivoDataList<Supplier>
     {
-        #region LifeCircle
+        #region LifeCycle
         public SupplierDataList() : base(null, null, true, true)
         {
         }

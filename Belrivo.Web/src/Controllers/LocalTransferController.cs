@@ -110,7 +110,7 @@ namespace Belrivo.Web.Controllers
         {
             if (model.ClientId == model.ToClientId)
             {
-                ModelState.AddModelError(Reflecter.GetName<LocalTransferModel>(d => d.ToClientId), "To client and From client cannot be the same.");
+                ModelState.AddModelError(Reflector.GetName<LocalTransferModel>(d => d.ToClientId), "To client and From client cannot be the same.");
             }
             if (ModelState.IsValid)
             {
@@ -121,7 +121,7 @@ namespace Belrivo.Web.Controllers
                     //编号是否已存在
                     if (ClientTransferRepository.Get(model.Code, model.ID.HasValue ? new Guid[] { model.ID.Value, model.ToID } : null) != null)
                     {
-                        throw new Exception(string.Format(OperatorRes.ValueExisted, OperatorRes.Code, model.Code)) { Source = Reflecter.GetName(model, d => d.Code) };
+                        throw new Exception(string.Format(OperatorRes.ValueExisted, OperatorRes.Code, model.Code)) { Source = Reflector.GetName(model, d => d.Code) };
                     }
 
                     // The ID is kept so the redirect happens after the scope is disposed.
@@ -364,7 +364,7 @@ namespace Belrivo.Web.Controllers
             }
             if (model.RelatedTransferItemId != null && model.RelatedTransferItem == null)
             {
-                ModelState.AddModelError(Reflecter.GetName(model, d => d.RelatedTransferItemId), "Please select a product.");
+                ModelState.AddModelError(Reflector.GetName(model, d => d.RelatedTransferItemId), "Please select a product.");
             }
             //库存
             var originItem = ClientTransferItemRepository.Get(model.ID);
@@ -376,7 +376,7 @@ namespace Belrivo.Web.Controllers
             // When Unit is null, maxQty is null, the comparison is false and no error is added.
             if (model.Quantity > maxQty)
             {
-                ModelState.AddModelError(Reflecter.GetName(model, d => d.Quantity), string.Format("The Quantity value not more than {0}.", maxQty));
+                ModelState.AddModelError(Reflector.GetName(model, d => d.Quantity), string.Format("The Quantity value not more than {0}.", maxQty));
             }
 
             if (ModelState.IsValid)

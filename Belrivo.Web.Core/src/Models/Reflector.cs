@@ -3,7 +3,7 @@ using System.Linq.Expressions;
 
 namespace Belrivo.Web.Models
 {
-    public static class Reflecter
+    public static class Reflector
     {
         /// <summary>
         /// The name of the property the expression reads, e.g. d => d.Code gives "Code".
