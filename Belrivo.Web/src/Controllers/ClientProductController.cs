@@ -148,11 +148,7 @@ namespace Belrivo.Web.Controllers
                         Product = this.ProductRepository.Get(d.Key),
                         ClosingStock = d.Sum(e => e.RemainingStock),
                         ClosingDate = d.Max(e => e.ClientTransfer.Date),
-                        Batches = d.Where(e =>
-                                      {
-                                          var clientId = e.ClientTransfer.ClientId;
-                                          return clientId == model.ClientId;
-                                      }).Select(e => e.ProductBatch.Number).Distinct().Count()
+                        Batches = d.Where(e => e.ClientTransfer.ClientId == model.ClientId).Select(e => e.ProductBatch.Number).Distinct().Count()
                     });
                 ViewBag.DataSource = new Lazy<IEnumerable<ClientProduct>>(() => toClientProducts(data.ToArray()));
 

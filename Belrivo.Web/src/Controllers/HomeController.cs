@@ -61,7 +61,7 @@ namespace Belrivo.Web.Controllers
                 FileHelper.DeleteDirectory(path, true);
             }
 
-            var hash = Obtanix.Security.Cryptography.MD5(voice + "/" + text);
+            var hash = Cryptography.MD5(voice + "/" + text);
             var filePath = Path.Combine(path, string.Join("\\", hash.Substring(0, 8), hash.Substring(8, 8), hash.Substring(16, 8), hash.Substring(24))+".wav");
             var fileInfo = new FileInfo(filePath);
 
@@ -101,7 +101,7 @@ namespace Belrivo.Web.Controllers
             var eTag = fileInfo.LastWriteTimeUtc.Ticks.ToString();
             if (this.Request.Headers["If-None-Match"] == eTag)
             {
-                return new HttpStatusCodeResult(304);
+                return new HttpStatusCodeResult(HttpStatusCode.NotModified);
             }
             else
             {

@@ -201,14 +201,14 @@ namespace Belrivo.Web.Controllers
                         }
 
                         var transferItemIds = LoadInProducts.Select(d => d.ID).ToArray();
-                        var ids = ClientTransferItemRepository.Find(d => d.TransferId == transfer.ID && !transferItemIds.Contains(d.ID));
-                        var usedOutIds = ids.Where(d => d.RelatedTransferItems.Count > 0);
-                        if (usedOutIds.Count() > 0)
+                        var removedItems = ClientTransferItemRepository.Find(d => d.TransferId == transfer.ID && !transferItemIds.Contains(d.ID));
+                        var usedItems = removedItems.Where(d => d.RelatedTransferItems.Count > 0);
+                        if (usedItems.Count() > 0)
                         {
-                            LoadInProducts.AddRange(usedOutIds.ToArray().Select(d => new LoadInProduct(d)));
-                            throw new Exception(string.Format("Can't delete {0}, because they have been used.", string.Join(",", usedOutIds.Select(d => "\"" + d.ProductBatch.Product.Title + "\""))));
+                            LoadInProducts.AddRange(usedItems.ToArray().Select(d => new LoadInProduct(d)));
+                            throw new Exception(string.Format("Can't delete {0}, because they have been used.", string.Join(",", usedItems.Select(d => "\"" + d.ProductBatch.Product.Title + "\""))));
                         }
-                        ClientTransferItemRepository.DeleteRange(ids);
+                        ClientTransferItemRepository.DeleteRange(removedItems);
                         foreach (var item in LoadInProducts)
                         {
                             var productBatch = ProductBatchRepository.Get(item.BatchNumber, item.ProductId, null);
@@ -363,13 +363,13 @@ namespace Belrivo.Web.Controllers
                 {
                     try
                     {
-                        var transfer1Ids = ClientTransferRepository.Find(d => id.Contains(d.ID));
-                        var transfer2Ids = transfer1Ids.Where(d => d.ClientTransferItems.Count(e => e.RelatedTransferItems.Count > 0) > 0);
-                        if (transfer2Ids.Count() > 0)
+                        var transfers = ClientTransferRepository.Find(d => id.Contains(d.ID));
+                        var usedTransfers = transfers.Where(d => d.ClientTransferItems.Count(e => e.RelatedTransferItems.Count > 0) > 0);
+                        if (usedTransfers.Count() > 0)
                         {
-                            throw new Exception(string.Format("Can't delete {0}, because they have been used in.", string.Join(",", transfer2Ids.Select(d => "\"" + d.Code + "\""))));
+                            throw new Exception(string.Format("Can't delete {0}, because they have been used in.", string.Join(",", usedTransfers.Select(d => "\"" + d.Code + "\""))));
                         }
-                        ClientTransferRepository.DeleteRange(transfer1Ids);
+                        ClientTransferRepository.DeleteRange(transfers);
                         ClientTransferRepository.Save();
                     }
                     catch (Exception ex)

@@ -91,12 +91,12 @@ namespace Belrivo.Web.Controllers
             {
                 if (template.ToLower() == "checksheet")
                 {
-                    var dataDirctionary = model.GetDataDictionary(true);
+                    var dataDictionary = model.GetDataDictionary(true);
                     return new PdfFileResult(
-                        TemplateRepository.GetLoadOutPrintHeader().GenerateContent(dataDirctionary, false),
-                        TemplateRepository.GetLoadOutPrintFooter().GenerateContent(dataDirctionary, false),
+                        TemplateRepository.GetLoadOutPrintHeader().GenerateContent(dataDictionary, false),
+                        TemplateRepository.GetLoadOutPrintFooter().GenerateContent(dataDictionary, false),
                         string.Format("{0}<div style='page-break-after: always;'><span style='display: none;'>&nbsp;</span></div>{1}",
-                            TemplateRepository.GetLoadOutPrintCheckSheetBody().GenerateContent(dataDirctionary, false),
+                            TemplateRepository.GetLoadOutPrintCheckSheetBody().GenerateContent(dataDictionary, false),
                             PartialInternal("Blocks/Attachment", new FieldBlockArgs<ClientTransfer> { Id = model.ID, Element = model, Template = template }))
                         );
                 }
@@ -158,15 +158,15 @@ namespace Belrivo.Web.Controllers
                             SupplierRepository.Save();
                         }
                         var transferItemIds = LoadOutProducts.Products.Select(d => d.ID).ToArray();
-                        var curTransfers = ClientTransferItemRepository.Find(d => d.TransferId == transfer.ID && !transferItemIds.Contains(d.ID));
-                        var transferItemLogs = curTransfers.Select(d => d.MainTransferItem).ToList();
-                        ClientTransferItemRepository.DeleteRange(curTransfers);
+                        var removedItems = ClientTransferItemRepository.Find(d => d.TransferId == transfer.ID && !transferItemIds.Contains(d.ID));
+                        var itemsToRecount = removedItems.Select(d => d.MainTransferItem).ToList();
+                        ClientTransferItemRepository.DeleteRange(removedItems);
                         foreach (var product in LoadOutProducts.Products)
                         {
                             var item = ClientTransferItemRepository.Find(null, transfer.ClientId, null, null, null, false, false).FirstOrDefault(d => d.ID == product.RelatedTransferItemId);
                             if (item == null)
                                 throw new Exception("Not found product.");
-                            transferItemLogs.Add(item);
+                            itemsToRecount.Add(item);
                             var transferItem = ClientTransferItemRepository.Get(product.ID) ?? new ClientTransferItem();
                             if (transferItem.ID == Guid.Empty)
                             {
@@ -177,7 +177,7 @@ namespace Belrivo.Web.Controllers
                             {
                                 if (transferItem.RelatedTransferItemId != item.ID)
                                 {
-                                    transferItemLogs.Add(transferItem.MainTransferItem);
+                                    itemsToRecount.Add(transferItem.MainTransferItem);
                                 }
                             }
                             transferItem.MainTransferItem = item;
@@ -189,7 +189,7 @@ namespace Belrivo.Web.Controllers
                         ClientTransferItemRepository.Save();
                         if (!transfer.IsDraft)
                         {
-                            foreach (var d in transferItemLogs)
+                            foreach (var d in itemsToRecount)
                             {
                                 d.RefreshRemainingStock();
                                 if (d.RemainingStock < 0)
@@ -279,8 +279,8 @@ namespace Belrivo.Web.Controllers
                 ModelState.AddModelError("RelatedTransferItemId", "Please select a product.");
             else
             {
-                var trOldpItem = ClientTransferItemRepository.Get(model.ID);
-                int? max = model.RelatedTransferItem.RemainingStock + (trOldpItem != null ? trOldpItem.Quantity * trOldpItem.Unit : 0);
+                var originItem = ClientTransferItemRepository.Get(model.ID);
+                int? max = model.RelatedTransferItem.RemainingStock + (originItem != null ? originItem.Quantity * originItem.Unit : 0);
                 int? val = model.Unit != null ? max / model.Unit : (int?)null;
                 if (model.Quantity > val)
                     ModelState.AddModelError("Quantity", string.Format("The Quantity value not more than {0}.", val));

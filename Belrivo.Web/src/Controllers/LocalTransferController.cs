@@ -21,7 +21,7 @@ namespace Belrivo.Web.Controllers
         /// <summary>
         /// Filter keys are cached so RedirectToIndex returns to the same filtered list.
         /// </summary>
-        private static readonly string[] _listKeys = Belrivo.Web.Controllers.LocalTransferController.listKeys.Union(
+        private static readonly string[] _listKeys = listKeys.Union(
             new string[] { "clientId", "toClientId", "fromDate", "toDate" }).ToArray()
             ;
 
@@ -74,7 +74,7 @@ namespace Belrivo.Web.Controllers
             var list = new ClientTransferDataList();
             list.FillData(ClientTransferRepository.Find(list.Keyword, true, null, true, list.ClientId, list.ToClientId, null,
                 sDate: list.FromDate, eDate: list.ToDate, batchId: list.BatchId, batchCode: list.BatchCode), ordered: null);
-            return View(IsRequestPartial ? MVC_LocalTransfer.Views.List : MVC_LocalTransfer.Views.Index, list);
+            return View(IsRequestPartial ? "List" : "Index", list);
         }
 
         public ActionResult RedirectToIndex()
@@ -125,7 +125,7 @@ namespace Belrivo.Web.Controllers
                     }
 
                     // The ID is kept so the redirect happens after the scope is disposed.
-                    Guid completed;
+                    Guid transferId;
                     using (var scope = new System.Transactions.TransactionScope())
                     {
                         var transfer = ClientTransferRepository.Get(model.ID, null, false);
@@ -168,9 +168,9 @@ namespace Belrivo.Web.Controllers
                         // Saved items missing from the posted list are to be removed, together
                         // with their mirrored load-in items.
                         var data = ClientTransferItemRepository.Find(d => d.TransferId == transfer.ID && !transferItemIds.Contains(d.ID));
-                        // unusables collects the source items whose remaining stock must be
+                        // itemsToRecount collects the source items whose remaining stock must be
                         // recounted after the change.
-                        var unusables = data.Select(d => d.MainTransferItem).ToList();
+                        var itemsToRecount = data.Select(d => d.MainTransferItem).ToList();
 
                         var relatedData = data.Select(d => d.RelatedTransferItems.First());
                         // A mirrored load-in item that has been transferred onward cannot be
@@ -195,7 +195,7 @@ namespace Belrivo.Web.Controllers
                             {
                                 throw new Exception("Not found product.");
                             }
-                            unusables.Add(item);//挑出的产品排除
+                            itemsToRecount.Add(item);//挑出的产品排除
 
                             //查询
                             var transferItem = ClientTransferItemRepository.Get(product.ID) ?? new ClientTransferItem();
@@ -212,7 +212,7 @@ namespace Belrivo.Web.Controllers
                             {
                                 // The source changed, so the previous source gets its stock back
                                 // and is recounted too.
-                                unusables.Add(transferItem.MainTransferItem);
+                                itemsToRecount.Add(transferItem.MainTransferItem);
                             }
                             transferItem.MainTransferItem = item;
                             transferItem.BatchId = item.BatchId;
@@ -235,7 +235,7 @@ namespace Belrivo.Web.Controllers
 
                         // Any negative stock throws before Complete, so the scope rolls back every
                         // save made inside it.
-                        foreach (var transferItem in unusables)
+                        foreach (var transferItem in itemsToRecount)
                         {
                             transferItem.RefreshRemainingStock();
                             if (transferItem.RemainingStock < 0)
@@ -258,9 +258,9 @@ namespace Belrivo.Web.Controllers
 
                         scope.Complete();
 
-                        completed = transfer.ID;
+                        transferId = transfer.ID;
                     }
-                    return RedirectToAction(nameof(Details), new { id = completed });
+                    return RedirectToAction(nameof(Details), new { id = transferId });
                 }
                 catch (Exception ex)
                 {
@@ -352,7 +352,7 @@ namespace Belrivo.Web.Controllers
                 model.RelatedTransferItem = ClientTransferItemRepository.Get(model.RelatedTransferItemId);
             }
 
-            return View(IsAjaxRequest ? MVC_LocalTransfer.Views.AjaxEditProduct : null, model);
+            return View(IsAjaxRequest ? "AjaxEditProduct" : null, model);
         }
         [HttpPost]
         public ActionResult EditProduct(LocalTransferProduct model)
@@ -417,7 +417,7 @@ namespace Belrivo.Web.Controllers
                     HandleError(ex);
                 }
             }
-            return View(IsAjaxRequest ? MVC_LocalTransfer.Views.AjaxEditProduct : null, model);
+            return View(IsAjaxRequest ? "AjaxEditProduct" : null, model);
         }
 
         [HttpPost]

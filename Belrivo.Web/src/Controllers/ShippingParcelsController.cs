@@ -19,7 +19,7 @@ namespace Belrivo.Web.Controllers
     [Authorize]
     public class ShippingParcelsController : BelrivoControllerBase
     {
-        static readonly string[] _listKeys = Obtanix.Web.Mvc.ObtanixControllerBase.listKeys.Union(new[]
+        static readonly string[] _listKeys = ObtanixControllerBase.listKeys.Union(new[]
         {
             "barcode", "createdDate", "startCreatedTime", "endCreatedTime", "isShipped", "shippedDate", "startShippedTime", "endShippedTime",
             "isDeleted", "deletedDate", "startDeletedTime", "endDeletedTime",

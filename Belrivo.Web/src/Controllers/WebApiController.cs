@@ -125,12 +125,9 @@ namespace Belrivo.Web.Controllers
             var response = new JsonResponse();
             try
             {
-                var repo = ClientTransferRepository;
-                var isClientOrder = false;
-                var isClientDelivery = false;
                 // Newest transfers come first. ToArray is called before the date is formatted in
                 // memory.
-                response.data = repo.Find(keyword, isLocal: isClientOrder, isLoadOut: isClientDelivery, clientId: clientid, hasRemaining: hasRemaining).OrderByDescending(d => d.Date).Take(length).ToArray().Select(d => new { Key = d.ID, Title = string.Format("{0} ({1})", d.Code, d.Date.ToString("dd/MM/yyyy")) }).ToList();
+                response.data = ClientTransferRepository.Find(keyword, isLocal: false, isLoadOut: false, clientId: clientid, hasRemaining: hasRemaining).OrderByDescending(d => d.Date).Take(length).ToArray().Select(d => new { Key = d.ID, Title = string.Format("{0} ({1})", d.Code, d.Date.ToString("dd/MM/yyyy")) }).ToList();
             }
             catch (Exception ex)
             {

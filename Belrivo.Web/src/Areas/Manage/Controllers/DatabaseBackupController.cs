@@ -91,10 +91,10 @@ namespace Belrivo.Web.Areas.Manage.Controllers
         {
           foreach (var n in id)
           {
-            var filse = Directory.GetFiles(Server.MapPath(ConfigurationSectionBase<BelrivoConfig>.Current.DatabaseBackupDir), string.Format(BackupFileNameFormat, n, "*", "*"));
-            for (var i = 0; i < filse.Length; i++)
+            var files = Directory.GetFiles(Server.MapPath(ConfigurationSectionBase<BelrivoConfig>.Current.DatabaseBackupDir), string.Format(BackupFileNameFormat, n, "*", "*"));
+            for (var i = 0; i < files.Length; i++)
             {
-              FileHelper.DeleteFile(filse[i]);
+              FileHelper.DeleteFile(files[i]);
             }
           }
         }

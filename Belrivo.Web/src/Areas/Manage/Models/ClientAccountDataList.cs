@@ -14,7 +14,7 @@ namespace Belrivo.Web.Areas.Manage.Models
     /// <summary>
     /// Client accounts are filtered by keyword and an optional client, then sorted by user name.
     /// </summary>
-    public class ClientAccountDataList : BelrivoDataList<Belrivo.ClientSystem.Models.ClientAccount>
+    public class ClientAccountDataList : BelrivoDataList<ClientAccount>
     {
         [Display(Name = "Client")]
         [UIHint("ClientSelectList")]

@@ -35,7 +35,7 @@ namespace Belrivo.Web.Areas.Manage.Models
         public override void FillData(System.Collections.Generic.IEnumerable<DatabaseBackup> data)
         {
             var dataQ = data.AsQueryable();
-            System.Linq.IOrderedQueryable<DatabaseBackup> ordered;
+            IOrderedQueryable<DatabaseBackup> ordered;
 
             switch (OrderBy)
             {

@@ -7,9 +7,9 @@ namespace Belrivo.Data.Readers
 {
 	public static class DataReaderHelper
 	{
-		public static string GetText(this DataRow row, params string[] key)
+		public static string GetText(this DataRow row, params string[] keys)
 		{
-			string value = row.Get(key);
+			string value = row.Get(keys);
 			if (string.IsNullOrEmpty(value))
 			{
 				return value;
